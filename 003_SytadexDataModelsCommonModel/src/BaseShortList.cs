@@ -1,0 +1,35 @@
+#pragma warning disable CS8618
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Runtime.Serialization;
+namespace Sytadex.DataModels.Common.Model
+{
+    /// <summary>
+    /// Page of BaseGuidName items with paging data. Both members are required and always written.
+    /// The initializers only apply when the object is created in code.
+    /// </summary>
+    [DataContract(Name = "BaseShortList")]
+    public class BaseShortList : IValidatableObject
+    {
+        /// <summary>
+        /// Gets or Sets Content
+        /// </summary>
+        [DataMember(Name = "content", IsRequired = true, EmitDefaultValue = true)]
+        public ICollection<BaseGuidName> Content { get; set; } = new List<BaseGuidName>();
+
+        /// <summary>
+        /// Gets or Sets Page
+        /// </summary>
+        [DataMember(Name = "page", IsRequired = true, EmitDefaultValue = true)]
+        public Page Page { get; set; } = new Page();
+
+        /// <summary>
+        /// Test for validation
+        /// </summary>
+        IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
+        {
+            // Does not validate the nested items or Page, so their rules are not applied here.
+            yield break;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Sytadex.Nsi.Dto.AudtiLog;
+
+/// <summary>
+/// Запрос публикации последней записи
+/// </summary>
+public class AuditLogPublishLastRequest
+{
+    /// <summary>
+    /// Код справочника
+    /// </summary>
+    public string RefbookCode { get; set; }
+
+    /// <summary>
+    /// Идентификатор записи справочника
+    /// </summary>
+    public int RefbookPk { get; set; }
+}

@@ -1,0 +1,12 @@
+namespace Sytadex.Nsi.Dto.AudtiLog;
+
+/// <summary>
+/// Запрос на очистку таблицы аудита
+/// </summary>
+public class AuditLogVacuumRequest
+{
+    /// <summary>
+    /// Период хранения записей в днях
+    /// </summary>
+    public int RetentionDays { get; set; }
+}

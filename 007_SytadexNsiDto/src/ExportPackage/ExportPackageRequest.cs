@@ -1,0 +1,26 @@
+using Sytadex.Mis.Core.Dto.Base.Journal;
+
+namespace Sytadex.Nsi.Dto.ExportPackage;
+
+/// <summary>
+/// Представляет запрос пакетов экспорт
+/// </summary>
+public class ExportPackageRequest : BaseJournalFilter
+{
+    /// <summary>
+    /// Возвращает или задает идентификатор группы
+    /// </summary>
+    public int? ExportPackageGroupId { get; set; }
+    /// <summary>
+    /// Возвращет или задает наименование группы
+    /// </summary>
+    public string ExportPackageGroupName { get; set; }
+    /// <summary>
+    /// Возвращает или задает номер версии больше текущей
+    /// </summary>
+    public int? VersionMoreThan { get; set; }
+    /// <summary>
+    /// Возвращает или задает поисковую строку
+    /// </summary>
+    public string Term { get; set; }
+}

@@ -1,0 +1,17 @@
+namespace Sytadex.Nsi.Dto.KafkaEvent;
+
+/// <summary>
+/// Тип публикации справочника - все записи или только новые записи
+/// </summary>
+public enum KafkaEventPublishRefbookTypeEnum
+{
+    /// <summary>
+    /// Все значения
+    /// </summary>
+    All,
+
+    /// <summary>
+    /// Только новые значения
+    /// </summary>
+    OnlyNew
+}

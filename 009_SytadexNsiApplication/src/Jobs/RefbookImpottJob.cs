@@ -1,0 +1,21 @@
+using Sytadex.Nsi.Application.Service.Refbook;
+using Quartz;
+
+namespace Sytadex.Nsi.Application.Jobs;
+
+public class RefbookImpottJob: IJob
+{
+    private RefbookImportService _refbookImportService;
+
+    public RefbookImpottJob(RefbookImportService refbookImportService)
+    {
+        _refbookImportService = refbookImportService;
+    }
+    /// <summary>
+    /// Each Quartz trigger runs one full import load, and no job data is read.
+    /// </summary>
+    public async Task Execute(IJobExecutionContext context)
+    {
+        await _refbookImportService.LoadAsync();
+    }
+}

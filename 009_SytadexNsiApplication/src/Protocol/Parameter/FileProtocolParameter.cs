@@ -1,0 +1,5 @@
+namespace Sytadex.Nsi.Application.Protocol.Parameter;
+
+public class FileProtocolParameter : ProtocolParameterBase
+{
+}
