@@ -24,18 +24,18 @@ public static class QueryableSortExtensions
         foreach (var (expression, sortOrder) in sortExpressions)
         {
             // Only the first key uses OrderBy and later keys use ThenBy, so earlier keys stay
-            // primary. Example: (Name, OrderBy), (Date, other) sorts by Name, then Date descending
+            // primary. Example: (Name, Asc), (Date, Desc) sorts by Name, then Date descending
             // within equal names.
             if (sorted == null)
             {
-                // Any SortOrder other than OrderBy sorts descending.
-                sorted = sortOrder == SortOrder.OrderBy
+                // Any SortOrder other than Asc sorts descending.
+                sorted = sortOrder == SortOrder.Asc
                     ? queryable.OrderBy(expression)
                     : queryable.OrderByDescending(expression);
             }
             else
             {
-                sorted = sortOrder == SortOrder.OrderBy
+                sorted = sortOrder == SortOrder.Asc
                     ? sorted.ThenBy(expression)
                     : sorted.ThenByDescending(expression);
             }

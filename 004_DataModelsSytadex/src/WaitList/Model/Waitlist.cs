@@ -5,6 +5,7 @@ using System.Text.Json.Serialization;
 using System.Text.RegularExpressions;
 using System.Runtime.Serialization;
 using System.ComponentModel.DataAnnotations;
+using DataModels.Sytadex.Resources.Model;
 
 namespace DataModels.Sytadex.WaitList.Model
 {
