@@ -230,7 +230,7 @@ namespace Sytadex.Nsi.Application.Extensions
                 {
                     if (nsiSytadexDataSource.Kafka != null)
                     {
-                        services.AddHostedService(c =>
+                        services.AddSingleton<IHostedService>(c =>
                         {
                             var scope = c.CreateScope();
 

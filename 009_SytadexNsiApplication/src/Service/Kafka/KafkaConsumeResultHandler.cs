@@ -319,7 +319,7 @@ where data->'RunEvents'@>'[{{{{""!t"":""{nameof(MisRefbookEntityChangeProtocolRu
                 {
                     var kafkaProducer = scope.ServiceProvider.GetService<IKafkaProducer>();
                     var kafkaEventFactoryService = scope.ServiceProvider.GetService<IKafkaEventFactoryService>();
-                    if (!(kafkaEventFactoryService is EmptyKafkaEventFactoryService))
+                    if (kafkaEventFactoryService is EmptyKafkaEventFactoryService)
                     {
                         return;
                     }
@@ -606,6 +606,17 @@ limit 1
             public DateTime LastDate { get; set; }
             public string LastVersion { get; set; }
             public List<RefbookVersionField> Fields { get; set; }
+        }
+
+        /// <summary>
+        /// Событие справочника, прочитанное из сообщения kafka.
+        /// </summary>
+        private class ConsumeResult
+        {
+            public string RefbookCode { get; set; }
+            public string EventType { get; set; }
+            public JsonNode JsonData { get; set; }
+            public string RefbookVersion { get; set; }
         }
 
         private class RefbookVersionField
