@@ -145,7 +145,7 @@ public class NomenclatureMisRefbookApi : MisRefbookApi, IMisRefbookApi
                 int id = Int32.Parse(httpRequest.RouteValues["id"]!.ToString()!);
                 await nomenclatureService.DeleteByIdAsync(id, cancellationToken);
                 return Results.Ok();
-            }).WithTags(path).Produces().WithOpenApi(o =>
+            }).WithTags(path).Produces(200).WithOpenApi(o =>
         {
             o.Summary = "Удаление записи справочника 'Номенклатура' по идентификатору";
             o.Parameters.Add(new OpenApiParameter

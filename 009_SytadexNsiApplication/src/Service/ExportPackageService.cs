@@ -22,7 +22,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
 using Serilog;
-using Sytadex.Nsi.Application.Service.Exchange.Extension;
 using System.Text;
 
 namespace Sytadex.Nsi.Application.Service;
@@ -150,7 +149,7 @@ group by right(tmp.actions, 1);";
 		);
 
 		// The task is saved before it runs so that it has a persisted record to run against.
-		QueueTaskEntity queueTask = QueueTaskEntity.New(QueueTaskTypeEnum.ПакетИзменений, "Формирование пакета справочников", queueTaskExportPackageGenerateContext);
+		QueueTaskEntity queueTask = QueueTaskEntity.New(QueueTaskTypeEnum.ExportPackageGenerate, "Формирование пакета справочников", queueTaskExportPackageGenerateContext);
 		await _context.QueueTasks.AddAsync(queueTask, cancellationToken);
 		await _context.SaveChangesAsync(cancellationToken);
 

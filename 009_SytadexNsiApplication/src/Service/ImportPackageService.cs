@@ -7,6 +7,7 @@ using Sytadex.Nsi.Application.Service.Protocol;
 using Sytadex.Nsi.Application.Service.QueueTask;
 using Sytadex.Nsi.Application.Service.Refbook;
 using Sytadex.Nsi.Domain.Entities;
+using QueueTaskTypeEnum = Sytadex.Nsi.Domain.Entities.QueueTaskTypeEnum;
 using Sytadex.Nsi.DAL;
 using Sytadex.Nsi.Dto;
 using Sytadex.Nsi.Dto.ImportPackage;

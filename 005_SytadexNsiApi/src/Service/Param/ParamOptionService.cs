@@ -76,7 +76,7 @@ public class ParamOptionService(MainNsiDbContext context, IMapper mapper, MisEnt
         await _context.SaveChangesAsync(cancellationToken);
         // This runs after SaveChangesAsync so the generated Id exists to send; "I" marks an insert
         // and "U" an update.
-        await _misEntityService.ExecuteRelatedProtocolsAsync("paramOption", paramOption.Id, protocolMethodCode: "I");
+        await _misEntityService.ExecuteRelatedProtocolsAsync("paramOption", paramOption.Id, action: "I");
         SaveResponse res = new() { Id = paramOption.Id };
         return res;
     }
@@ -87,7 +87,7 @@ public class ParamOptionService(MainNsiDbContext context, IMapper mapper, MisEnt
         _mapper.Map(paramOptionSave, paramOption);
         await _context.SaveChangesAsync(cancellationToken);
 
-        await _misEntityService.ExecuteRelatedProtocolsAsync("paramOption", id, protocolMethodCode: "U");
+        await _misEntityService.ExecuteRelatedProtocolsAsync("paramOption", id, action: "U");
         SaveResponse res = new() { Id = id };
         return res;
     }

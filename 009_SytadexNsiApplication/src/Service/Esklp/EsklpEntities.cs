@@ -10,6 +10,11 @@ public class EsklpIdCounter
     public int EsklpGroupId { get; set; } = 1;
     public int EsklpKlpId { get; set; } = 1;
     public int EsklpSmnnId { get; set; } = 1;
+
+    /// <summary>
+    /// Дата создания версии: время начала разбора файла.
+    /// </summary>
+    public DateTime? CreateDate { get; set; } = DateTime.Now;
 }
 
 /// <summary>

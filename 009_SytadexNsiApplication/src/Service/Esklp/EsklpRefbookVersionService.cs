@@ -1,3 +1,4 @@
+using Sytadex.Nsi.Application.Protocol.RunEvent;
 using Sytadex.Nsi.Application.Service.Protocol;
 using Sytadex.Nsi.Application.Service.QueueTask;
 using Sytadex.Nsi.DAL;
@@ -121,8 +122,7 @@ namespace Sytadex.Nsi.Application.Service.Esklp
             cancellationToken.ThrowIfCancellationRequested();
             try
             {
-                // The date comes from the counter filled during parsing. Value throws
-                // InvalidOperationException if no date was set.
+                // The date comes from the counter, set when parsing began.
                 await CreateVersionTablesAsync(esklpRefbookVersionDownloadRequest.Version, esklpIdCounter.CreateDate!.Value.Date, cancellationToken);
 #pragma warning disable EF1002
                 await _context.Database.ExecuteSqlRawAsync(sb.ToString(), cancellationToken);

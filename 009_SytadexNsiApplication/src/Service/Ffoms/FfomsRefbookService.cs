@@ -1,5 +1,3 @@
-namespace Sytadex.Nsi.Application.Service.Ffoms;
-
 using AutoMapper;
 
 using Sytadex.Nsi.Domain;
@@ -11,6 +9,8 @@ using Microsoft.EntityFrameworkCore;
 
 using System.Text.Json;
 using System.Text.Json.Nodes;
+
+namespace Sytadex.Nsi.Application.Service.Ffoms;
 
 /// <summary>
 /// Сервис фед. справочников из ФФОМС

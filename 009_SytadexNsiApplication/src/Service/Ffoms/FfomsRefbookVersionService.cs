@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using AutoMapper;
 using Sytadex.DataModels.Common.Dto;
 using Sytadex.Mis.Core.Dto;
-using Sytadex.Nsi.Application.Common;
+using Sytadex.Nsi.Application.Protocol.RunEvent;
 using Sytadex.Nsi.Application.Protocol.Values;
 using Sytadex.Nsi.Application.Service.Protocol;
 using Sytadex.Nsi.Application.Service.QueueTask;
@@ -320,7 +320,7 @@ alter table nsi.""{tableName}"" owner to {ownerTable};";
 
             // Under jsonb `@>`, each object in this array must be contained in some element of
             // RunEvents: the event type, this refbook code, and Disabled false.
-            var runEvents = $@"[{{""!t"":""{ProtocolRunEventTypeEnum.RefbookLastVersionSuccessDownloadProtocolRunEvent}""}}, {{""RefbookCode"":""{refbookVersion.Refbook.Code}""}}, {{""Disabled"": false}}]";
+            var runEvents = $@"[{{""!t"":""{nameof(RefbookLastVersionSuccessDownloadProtocolRunEvent)}""}}, {{""RefbookCode"":""{refbookVersion.Refbook.Code}""}}, {{""Disabled"": false}}]";
 
             var sql = @"
 select *

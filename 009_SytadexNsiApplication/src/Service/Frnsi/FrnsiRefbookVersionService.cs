@@ -1,5 +1,3 @@
-namespace Sytadex.Nsi.Application.Service.Frnsi;
-
 using AutoMapper;
 
 using Sytadex.Nsi.Application.Service.NsiRosminzdrav;
@@ -23,6 +21,8 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 
 using Serilog;
+
+namespace Sytadex.Nsi.Application.Service.Frnsi;
 
 /// <summary>
 /// Сервис таблиц версий справочников федеральных кабинетов

@@ -1,4 +1,5 @@
 using Sytadex.Nsi.Application.Extensions;
+using Sytadex.Nsi.Application.Protocol.RunEvent;
 using Sytadex.Nsi.Application.Protocol.Values;
 using Sytadex.Nsi.Application.Service.Protocol;
 using Sytadex.Nsi.Application.Service.Refbook;

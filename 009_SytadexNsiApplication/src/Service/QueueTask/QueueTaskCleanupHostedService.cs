@@ -38,11 +38,11 @@ public class QueueTaskCleanupHostedService : IHostedService
         // The cutoff uses local time, so BeginDate must be local too. At 10:30 only jobs begun
         // before 09:30 match.
         var tasksInProgress = await context.QueueTasks
-                                             .Where(x => x.State == QueueTaskStateEnum.InProgress && x.BeginDate < DateTime.Now.AddHours(-1))
+                                             .Where(x => x.State == QueueTaskStateEnum.InProgressState && x.BeginDate < DateTime.Now.AddHours(-1))
                                              .ToListAsync();
         foreach (var queueTask in tasksInProgress)
         {
-            queueTask.State = QueueTaskStateEnum.Error;
+            queueTask.State = QueueTaskStateEnum.ErrorState;
         }
         // A single save commits every state change together.
         await context.SaveChangesAsync();

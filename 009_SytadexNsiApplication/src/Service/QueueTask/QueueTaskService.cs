@@ -2,6 +2,8 @@ using AutoMapper;
 using Sytadex.Mis.Core.Common.Exceptions;
 using Sytadex.Nsi.Application.Hub;
 using Sytadex.Nsi.Domain.Entities;
+using QueueTaskStateEnum = Sytadex.Nsi.Domain.Entities.QueueTaskStateEnum;
+using QueueTaskTypeEnum = Sytadex.Nsi.Domain.Entities.QueueTaskTypeEnum;
 using Sytadex.Nsi.Dto;
 using Sytadex.Nsi.Dto.AudtiLog;
 using Sytadex.Nsi.Dto.Sytadex;

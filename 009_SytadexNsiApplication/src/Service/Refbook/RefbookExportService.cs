@@ -3,7 +3,6 @@ using Sytadex.Nsi.Domain.Entities;
 using Sytadex.Nsi.Dto.Config;
 using Sytadex.Nsi.Dto.ExportPackage;
 using Sytadex.Mis.Core.Common.Helpers;
-using ExportPackageService = Sytadex.Nsi.Application.Service.ExportPackage.ExportPackageService;
 using Microsoft.EntityFrameworkCore;
 using Sytadex.Nsi.Application.Service.Sytadex;
 using Sytadex.Nsi.Dto;

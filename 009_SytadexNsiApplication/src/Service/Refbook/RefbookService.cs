@@ -87,7 +87,7 @@ public class RefbookService(IMapper mapper, NsiDbContext context, QueueTaskServi
     {
         // The task row is saved before RunAsync, so the task exists in the database when it runs.
         var queueTaskContext = new QueueTaskRefbookReleaseContext(refbookCode, refbookReleaseRequest.IsSavePreviousVersion);
-        var queueTask = QueueTaskEntity.New(QueueTaskTypeEnum.REFBOOK_RELEASE, $"Выпуск версии справочника '{refbookCode}'. Сохранение предыдущей версии '{refbookReleaseRequest.IsSavePreviousVersion}'", queueTaskContext);
+        var queueTask = QueueTaskEntity.New(QueueTaskTypeEnum.RefbookRelease, $"Выпуск версии справочника '{refbookCode}'. Сохранение предыдущей версии '{refbookReleaseRequest.IsSavePreviousVersion}'", queueTaskContext);
         await _context.QueueTasks.AddAsync(queueTask, cancellationToken);
         await _context.SaveChangesAsync(cancellationToken);
         return await _queueTaskService.RunAsync(queueTask, cancellationToken);

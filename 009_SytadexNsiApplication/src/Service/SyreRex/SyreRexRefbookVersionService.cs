@@ -1,5 +1,5 @@
 using AutoMapper;
-using Sytadex.Mis.Core.Common.Dto;
+using Sytadex.Nsi.Application.Protocol.RunEvent;
 using Sytadex.Mis.Core.Common.Exceptions;
 using Sytadex.Nsi.Application.Extensions;
 using Sytadex.Nsi.Application.Protocol.Values;
@@ -75,7 +75,7 @@ public class SyreRexRefbookVersionService : ListService
 
             var syreRexDs = _nsiSyreRexOptions.NsiSyreRex.DataSources.FirstOrDefault(x => refbookCode.EndsWith($"_{x.Suffix}"));
             if(syreRexDs == null)
-                throw new DomainException($"Источник данных для справочника '{refbookCode}' не найден") { StatusCode = 400 };
+                throw new DomainException($"Источник данных для справочника '{refbookCode}' не найден", 400);
             
             var tableName = refbook.Code.Replace($"_{syreRexDs.Suffix}", string.Empty);
 
@@ -242,7 +242,7 @@ values");
             case "uuid":
                 return $"'{recordsReader.GetGuid(i)}'";
             default:
-                throw new DomainException($"Не удалось определить тип поля") { StatusCode = 400 };
+                throw new DomainException($"Не удалось определить тип поля", 400);
         }
     }
 
@@ -308,7 +308,7 @@ values");
                 field.DataType = "date";
                 break;
             default:
-                throw new DomainException($"Не удалось определить тип поля") { StatusCode = 400 };
+                throw new DomainException($"Не удалось определить тип поля", 400);
         }
 
         return field;
@@ -359,7 +359,7 @@ values");
             var protocolIds = await _context.Protocols.FromSqlRaw($@"
 select *
 from nsi_service.protocol
-where data->'RunEvents'@>jsonb_build_array(jsonb_build_object('!t', '{ProtocolRunEventType.RefbookLastVersionSuccessDownloadProtocolRunEvent}'), jsonb_build_object('RefbookCode', {{0}}), jsonb_build_object('Disabled', false))", refbookVersion.Refbook.Code)
+where data->'RunEvents'@>jsonb_build_array(jsonb_build_object('!t', '{nameof(RefbookLastVersionSuccessDownloadProtocolRunEvent)}'), jsonb_build_object('RefbookCode', {{0}}), jsonb_build_object('Disabled', false))", refbookVersion.Refbook.Code)
                 .Select(x => x.Id)
                 .ToListAsync();
 
