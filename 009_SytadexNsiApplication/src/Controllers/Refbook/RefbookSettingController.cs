@@ -1,4 +1,3 @@
-using Sytadex.DataModels.Common.Attribute;
 using Sytadex.DataModels.Common.Model;
 using Sytadex.Nsi.Application.Service.Refbook;
 using Sytadex.Nsi.Dto.Refbook;

@@ -1,6 +1,5 @@
 using Sytadex.Nsi.Application.Extensions;
 using Sytadex.Nsi.Application.Service.Refbook;
-using Sytadex.Nsi.DAL.Databases.MainDatabase.Dictionaries;
 using Sytadex.Nsi.Domain.Entities;
 using Microsoft.EntityFrameworkCore;
 using System.ComponentModel.DataAnnotations;

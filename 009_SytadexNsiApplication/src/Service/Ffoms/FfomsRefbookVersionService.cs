@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using AutoMapper;
-using Sytadex.DataModels.Common.Dto;
 using Sytadex.Mis.Core.Dto;
 using Sytadex.Nsi.Application.Protocol.RunEvent;
 using Sytadex.Nsi.Application.Protocol.Values;

@@ -1,5 +1,4 @@
 using Sytadex.Nsi.Application.Extensions;
-using Sytadex.Nsi.Application.Service.Mis.Filters;
 using Sytadex.Nsi.Domain.Entities;
 using Sytadex.Nsi.Dto;
 using Sytadex.Nsi.Dto.Refbook;

@@ -1,8 +1,6 @@
 using Sytadex.Nsi.DAL;
 using Sytadex.Nsi.Domain.Entities;
-using Sytadex.Nsi.Dto.Config;
 using Sytadex.Nsi.Dto.ExportPackage;
-using Sytadex.Mis.Core.Common.Helpers;
 using Microsoft.EntityFrameworkCore;
 using Sytadex.Nsi.Application.Service.Sytadex;
 using Sytadex.Nsi.Dto;

@@ -4,7 +4,6 @@ using Sytadex.Nsi.Application.Service.Sytadex;
 using Sytadex.Nsi.DAL;
 using Sytadex.Nsi.Dto;
 using Sytadex.Nsi.Dto.Sytadex;
-using Sytadex.Nsi.Dto.Import;
 using CsvHelper;
 using Serilog;
 using System;
