@@ -22,6 +22,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
 using Serilog;
+using ILogger = Serilog.ILogger;
 using System.Text;
 
 namespace Sytadex.Nsi.Application.Service;

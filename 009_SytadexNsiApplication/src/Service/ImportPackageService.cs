@@ -25,6 +25,7 @@ using System.Text.Json.Nodes;
 using Microsoft.EntityFrameworkCore.Storage;
 using System.Text.RegularExpressions;
 using Serilog;
+using ILogger = Serilog.ILogger;
 
 namespace Sytadex.Nsi.Application.Service;
 

@@ -174,7 +174,7 @@ public class QueueTaskService : ListService
             var context = scope.ServiceProvider.GetRequiredService<NsiDbContext>();
             var queueTaskHub = scope.ServiceProvider.GetRequiredService<IHubContext<QueueTaskHub>>();
             // This is Serilog's ILogger, resolved from the run's scope.
-            var logger = scope.ServiceProvider.GetRequiredService<ILogger>();
+            var logger = scope.ServiceProvider.GetRequiredService<Serilog.ILogger>();
             var mapper = scope.ServiceProvider.GetRequiredService<IMapper>();
 
             // The row is reloaded by Id instead of using the queueTask object captured at enqueue
