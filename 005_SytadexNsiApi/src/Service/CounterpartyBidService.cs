@@ -1,5 +1,4 @@
 using AutoMapper;
-using Sytadex.Mis.Core.Common.Service;
 using Sytadex.Nsi.Api.Model;
 using Sytadex.Nsi.Api.Model.Domain;
 using Sytadex.Nsi.Api.Model.Dto.BidComment;

@@ -1,9 +1,7 @@
 using System.Text;
-using Sytadex.DataModels.Common.Адреса;
 using Sytadex.Nsi.Api.Model;
 using Sytadex.Nsi.Api.Model.Request;
 using Sytadex.Nsi.Application.Service.Refbook;
-using Sytadex.Nsi.DAL.Qraphs.Refbook;
 using Sytadex.Nsi.Dto;
 using Sytadex.Nsi.Dto.Refbook;
 using Sytadex.Nsi.Domain.Entities;

@@ -1,7 +1,6 @@
 using Sytadex.Nsi.Api.Extensions;
 using Sytadex.Nsi.Api.Model;
 using Sytadex.Nsi.Api.Model.Domain;
-using Sytadex.Nsi.Api.Model.Dto.Common;
 using Sytadex.Nsi.Api.Model.Dto.Ntfr;
 using Sytadex.Nsi.Application.Service.Mis;
 using Sytadex.Nsi.Dto;

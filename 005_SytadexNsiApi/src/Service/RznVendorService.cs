@@ -1,7 +1,6 @@
 using AutoMapper;
 using Sytadex.Nsi.Api.Model;
 using Sytadex.Nsi.Api.Model.Domain;
-using Sytadex.Nsi.Api.Model.Dto.Mis;
 using Sytadex.Nsi.Api.Model.Dto.RznVendor;
 using Sytadex.Nsi.Application.Extensions;
 using Sytadex.Nsi.Application.Service.Mis;

@@ -1,14 +1,10 @@
 using AutoMapper;
 using Sytadex.Nsi.Api.Model;
 using Sytadex.Nsi.Api.Model.Domain;
-using Sytadex.Nsi.Api.Model.Dto.Mis;
-using Sytadex.Nsi.Api.Model.Dto.Recipe;
 using Sytadex.Nsi.Api.Model.Dto.Trn;
-using Sytadex.Nsi.Api.Service.Exceptions;
 using Sytadex.Nsi.Application.Extensions;
 using Sytadex.Nsi.Dto;
 using Sytadex.Nsi.Dto.MisRefbook;
-using Sytadex.Nsi.Service.Exceptions;
 using Microsoft.EntityFrameworkCore;
 using Npgsql;
 using Sytadex.Nsi.Application.Service.Mis;

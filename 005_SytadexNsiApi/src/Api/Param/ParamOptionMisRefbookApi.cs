@@ -7,6 +7,7 @@ using Sytadex.Nsi.Domain.Entities;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.OpenApi.Models;
+using SaveResponse = Sytadex.Nsi.Dto.SaveResponse;
 
 namespace Sytadex.Nsi.Api.Api.Param;
 

@@ -8,6 +8,7 @@ using Sytadex.Nsi.Application.Extensions;
 using Sytadex.Nsi.Application.Service.Mis;
 using Sytadex.Nsi.Dto;
 using Microsoft.EntityFrameworkCore;
+using SaveResponse = Sytadex.Nsi.Dto.SaveResponse;
 
 namespace Sytadex.Nsi.Api.Service.Param;
 

@@ -5,4 +5,4 @@ namespace Sytadex.Nsi.Api.Model.Dto.Ntfr;
 /// <summary>
 /// Page of full Ntfr objects, each with a nested NtfrParent.
 /// </summary>
-public class PageListNtfrView : PageList<Api.Model.Dto.Ntfr.Ntfr>  {}
+public class PageListNtfrView : PageList<Ntfr>  {}

@@ -3,6 +3,6 @@ using Sytadex.Nsi.Dto;
 namespace Sytadex.Nsi.Api.Model.Dto.Trn;
 
 /// <summary>
-/// The full path names the Trn class, because its namespace is also called Trn.
+/// Page of full Trn objects, each with a nested RecipeForm.
 /// </summary>
-public class PageListTrnView : PageList<Api.Model.Dto.Trn.Trn>  {}
+public class PageListTrnView : PageList<Trn>  {}
