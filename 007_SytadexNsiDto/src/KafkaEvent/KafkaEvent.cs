@@ -43,7 +43,7 @@ public class KafkaEvent : IValidatableObject
                       string modelVersion,
                       IEnumerable<RefbookVersionMeta> refbookVersionMetas,
                       string b3,
-                      object eventData)
+                      object eventData = null)
     {
         // RequestGuid is not set here and stays null. With EmitDefaultValue = false, a
         // DataContract serializer then leaves it out.
@@ -149,13 +149,13 @@ public class KafkaEvent : IValidatableObject
         /// defaults, and JsonStringEnumConverter writes an undefined value as the number 0. The
         /// EnumMember strings match the member names, so DataContract and JSON output agree.
         /// </summary>
-        [EnumMember(Value = "created")]
-        created = 1,
-        [EnumMember(Value = "updated")]
-        updated = 2,
-        [EnumMember(Value = "deleted")]
-        deleted = 3,
-        [EnumMember(Value = "merged")]
-        merged = 4
+        [EnumMember(Value = "Insert")]
+        Insert = 1,
+        [EnumMember(Value = "Update")]
+        Update = 2,
+        [EnumMember(Value = "Delete")]
+        Delete = 3,
+        [EnumMember(Value = "Publish")]
+        Publish = 4
     }
 }

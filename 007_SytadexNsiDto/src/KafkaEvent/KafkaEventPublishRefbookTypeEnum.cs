@@ -8,10 +8,15 @@ public enum KafkaEventPublishRefbookTypeEnum
     /// <summary>
     /// Все значения
     /// </summary>
-    All,
+    FullExport,
 
     /// <summary>
     /// Только новые значения
     /// </summary>
-    OnlyNew
+    New,
+
+    /// <summary>
+    /// Справочник МИС (шаг протокола)
+    /// </summary>
+    MisMkRefbook
 }

@@ -6,23 +6,27 @@ namespace Sytadex.Nsi.Dto.QueueTask;
 public enum QueueTaskStateEnum
 {
     /// <summary>
-    /// Создано
+    /// Не запущено
     /// </summary>
-    Created,
+    NotLaunchedState = 0,
     /// <summary>
     /// Выполняется
     /// </summary>
-    Processing,
-    /// <summary>
-    /// Ошибка
-    /// </summary>
-    Error,
+    InProgressState,
     /// <summary>
     /// Завершено
     /// </summary>
-    Completed,
+    CompleteState,
+    /// <summary>
+    /// Ошибка
+    /// </summary>
+    ErrorState,
+    /// <summary>
+    /// Прервано
+    /// </summary>
+    InterruptState,
     /// <summary>
     /// Отменено
     /// </summary>
-    Canceled
+    Cancel
 }

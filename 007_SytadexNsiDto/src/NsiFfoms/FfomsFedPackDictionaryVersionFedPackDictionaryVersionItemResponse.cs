@@ -1,0 +1,22 @@
+namespace Sytadex.Nsi.Dto.NsiFfoms;
+
+/// <summary>
+/// Справочник федерального пакета ФФОМС
+/// </summary>
+public class FfomsFedPackDictionaryVersionFedPackDictionaryVersionItemResponse
+{
+    /// <summary>
+    /// Возвращает или задает код справочника
+    /// </summary>
+    public string Code { get; set; }
+
+    /// <summary>
+    /// Возвращает или задает наименование справочника
+    /// </summary>
+    public string Name { get; set; }
+
+    /// <summary>
+    /// Возвращает или задает признак загруженного справочника
+    /// </summary>
+    public bool IsLoaded { get; set; }
+}

@@ -1,0 +1,10 @@
+using Sytadex.Nsi.Dto.QueueTask;
+
+namespace Sytadex.Nsi.Dto.Protocol;
+
+/// <summary>
+/// Запрос в очередь на выполнение протокола
+/// </summary>
+public class QueueProtocolExecuteRequest : BaseQueueRequest
+{
+}

@@ -1,0 +1,35 @@
+using Sytadex.Nsi.Dto.KafkaEvent;
+using Sytadex.Nsi.Dto.QueueTask;
+
+namespace Sytadex.Nsi.Dto.PublishEvent;
+
+/// <summary>
+/// Запрос в очередь на публикацию справочника в Kafka
+/// </summary>
+public class QueueKafkaEventPublishRefbookRequest : BaseQueueRequest
+{
+    /// <summary>
+    /// Возвращает или задает код справочника
+    /// </summary>
+    public string RefbookCode { get; set; }
+
+    /// <summary>
+    /// Возвращает или задает версию справочника; пустая означает последнюю
+    /// </summary>
+    public string RefbookVersion { get; set; }
+
+    /// <summary>
+    /// Возвращает или задает имя топика
+    /// </summary>
+    public string TopicName { get; set; }
+
+    /// <summary>
+    /// Возвращает или задает имя события
+    /// </summary>
+    public string EventName { get; set; }
+
+    /// <summary>
+    /// Возвращает или задает тип публикации
+    /// </summary>
+    public KafkaEventPublishRefbookTypeEnum Type { get; set; }
+}
