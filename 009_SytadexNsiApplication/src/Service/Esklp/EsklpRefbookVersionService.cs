@@ -5,7 +5,6 @@ using Sytadex.Nsi.DAL;
 using Sytadex.Nsi.Domain.Entities;
 using Sytadex.Nsi.Dto.Esklp;
 using Sytadex.Nsi.Dto.Refbook;
-using Sytadex.Nsi.Dto.Refbook.Version;
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
 using System.Globalization;

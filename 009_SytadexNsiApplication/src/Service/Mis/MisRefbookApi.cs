@@ -2,7 +2,6 @@ using Sytadex.Nsi.Application.Extensions;
 using Sytadex.Nsi.Domain.Entities;
 using Sytadex.Nsi.Dto;
 using Sytadex.Nsi.Dto.Refbook;
-using Sytadex.Nsi.Dto.Refbook.Base;
 using Sytadex.Nsi.DAL;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;

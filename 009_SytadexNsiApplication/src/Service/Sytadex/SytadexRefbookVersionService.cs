@@ -23,7 +23,6 @@ using Sytadex.Nsi.Dto.KafkaEvent;
 using Sytadex.Nsi.Dto.Mis.Refbook;
 using Sytadex.Nsi.Dto.Protocol;
 using Sytadex.Nsi.Dto.Refbook;
-using Sytadex.Nsi.Dto.Refbook.Enums;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
