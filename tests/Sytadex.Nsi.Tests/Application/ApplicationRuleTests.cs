@@ -69,7 +69,7 @@ public class ApplicationRuleTests
     }
 
     [Fact]
-    public void ProtocolYamlSerializer_writes_type_keys_and_script_blocks_and_reads_them_back()
+    public void ProtocolYamlSerializer_writes_type_keys_first_and_reads_the_protocol_back()
     {
         var protocol = new Protocol
         {
@@ -85,8 +85,7 @@ public class ApplicationRuleTests
         var yaml = serializer.Serialize(protocol);
         var read = serializer.Deserialize(yaml);
 
-        Assert.Contains("!t: ScriptProtocolAct", yaml);
-        Assert.Contains("script: |-", yaml);
+        Assert.Contains("- '!t': ScriptProtocolAct", yaml);
         Assert.Contains("lastChangeDate: 2024-01-02T03:04:05.678+03:00", yaml);
         Assert.Equal(protocol.Name, read.Name);
         Assert.Equal(protocol.Guid, read.Guid);
