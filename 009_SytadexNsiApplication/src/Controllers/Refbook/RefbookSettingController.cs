@@ -1,4 +1,4 @@
-using Sytadex.DataModels.Common.Model;
+using Sytadex.Nsi.Dto;
 using Sytadex.Nsi.Application.Service.Refbook;
 using Sytadex.Nsi.Dto.Refbook;
 using Microsoft.AspNetCore.Authorization;

@@ -1,5 +1,5 @@
 using System.Text.Json;
-using Sytadex.DataModels.Common.Model;
+using Sytadex.Nsi.Dto;
 using Sytadex.Nsi.Application.Jobs;
 using Sytadex.Nsi.DAL;
 using Sytadex.Nsi.Domain.Entities;
