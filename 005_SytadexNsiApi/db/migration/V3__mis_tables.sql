@@ -4,11 +4,11 @@ create table nsi.unit
     unit_guid uuid not null default gen_random_uuid(),
     dt_beg date not null default '1900-01-01',
     dt_end date not null default '2222-01-01',
-    code text,
-    name text,
-    full_name text,
-    print_name text,
-    measurement text
+    code text not null,
+    name text not null,
+    full_name text not null,
+    print_name text not null,
+    measurement text not null
 );
 
 create table nsi.recipe_form
@@ -27,8 +27,8 @@ create table nsi.trn
     trn_guid uuid not null default gen_random_uuid(),
     dt_beg date not null default '1900-01-01',
     dt_end date not null default '2222-01-01',
-    code text,
-    name text,
+    code text not null,
+    name text not null,
     latin_name text,
     recipe_form_id integer references nsi.recipe_form (recipe_form_id)
 );
@@ -275,8 +275,8 @@ create table nsi.param_type
     param_type_guid uuid not null default gen_random_uuid(),
     dt_beg date not null default '1900-01-01',
     dt_end date not null default '2222-01-01',
-    code text,
-    name text
+    code text not null,
+    name text not null
 );
 
 create table nsi.src_doc_type
@@ -285,10 +285,10 @@ create table nsi.src_doc_type
     src_doc_type_guid uuid not null unique default gen_random_uuid(),
     dt_beg date not null default '1900-01-01',
     dt_end date not null default '2222-01-01',
-    name text,
-    domain_code text,
-    data_table_code text,
-    data_table_column_code text,
+    name text not null,
+    domain_code text not null,
+    data_table_code text not null,
+    data_table_column_code text not null,
     nsi_federal_code text
 );
 
@@ -298,10 +298,10 @@ create table nsi.poly_ref_doc_type
     poly_ref_doc_type_guid uuid not null unique default gen_random_uuid(),
     dt_beg date not null default '1900-01-01',
     dt_end date not null default '2222-01-01',
-    name text,
-    domain_code text,
-    data_table_code text,
-    data_table_column_code text
+    name text not null,
+    domain_code text not null,
+    data_table_code text not null,
+    data_table_column_code text not null
 );
 
 create table nsi.poly_ref
@@ -320,14 +320,14 @@ create table nsi.vital_param
     vital_param_guid uuid not null default gen_random_uuid(),
     dt_beg date not null default '1900-01-01',
     dt_end date not null default '2222-01-01',
-    code text,
-    name text,
+    code text not null,
+    name text not null,
     unit_code text,
     nsi_data_type_code text,
     synonym text,
-    anatomical_localization text,
-    dimension text,
-    method text,
+    anatomical_localization text not null,
+    dimension text not null,
+    method text not null,
     directory_oid text,
     directory_oid_code text,
     unit_id integer references nsi.unit (unit_id),
@@ -340,8 +340,8 @@ create table nsi.param
     param_guid uuid not null default gen_random_uuid(),
     dt_beg date not null default '1900-01-01',
     dt_end date not null default '2222-01-01',
-    code text,
-    name text,
+    code text not null,
+    name text not null,
     option_code_list text,
     min_value numeric,
     max_value numeric,
@@ -358,8 +358,8 @@ create table nsi.param_group
     param_group_guid uuid not null default gen_random_uuid(),
     dt_beg date not null default '1900-01-01',
     dt_end date not null default '2222-01-01',
-    code text,
-    name text,
+    code text not null,
+    name text not null,
     description text,
     is_displayable boolean not null
 );
@@ -379,8 +379,8 @@ create table nsi.param_option
     param_option_guid uuid not null default gen_random_uuid(),
     dt_beg date not null default '1900-01-01',
     dt_end date not null default '2222-01-01',
-    code text,
-    name text,
+    code text not null,
+    name text not null,
     score integer not null,
     param_id integer not null references nsi.param (param_id) on delete cascade
 );

@@ -424,6 +424,9 @@ namespace Sytadex.Nsi.Application.Extensions
         {
             if (options.AuditRefbookManualRecords && !string.IsNullOrWhiteSpace(options.NsiConnectionString))
             {
+                // Read on the first audited save: at registration the database is not migrated yet.
+                var misRefbookCacheLoader = new Lazy<Dictionary<string, int>>(() =>
+                {
                 Dictionary<string, int> misRefbookCache = new();
                 using (NpgsqlConnection conn = new NpgsqlConnection(options.NsiConnectionString))
                 {
@@ -447,12 +450,14 @@ where refbook_type_id = (select refbook_type_id from nsi_service.refbook_type rt
                         }
                     }
                 }
+                return misRefbookCache;
+                });
 
                 Func<AuditEvent, EventEntry, RefbookManualRecordEntity, bool> DestFuncDel =
                     (AuditEvent evt, EventEntry entry, RefbookManualRecordEntity refbookManualRecord) =>
                     {
                         if (entry.Action.ToUpper() == "INSERT" &&
-                            misRefbookCache.TryGetValue(entry.Table, out int refbookId))
+                            misRefbookCacheLoader.Value.TryGetValue(entry.Table, out int refbookId))
                         {
                             refbookManualRecord.RefbookId = refbookId;
                             refbookManualRecord.RecordId = Convert.ToInt32(entry.PrimaryKey.First().Value);

@@ -15,7 +15,7 @@ namespace Sytadex.Nsi.Api.Api.RefDocType;
 public class SrcDocTypeMisRefbookApi(
     RefbookEntity refbook,
     IMisRefbookApiTypeFactory misRefbookApiTypeFactory)
-    : MisRefbookApi(refbook, misRefbookApiTypeFactory)
+    : MisRefbookApi(refbook, misRefbookApiTypeFactory), IMisRefbookApi
 {
     /// <summary>
     /// Registers every endpoint of this refbook under the "srcDocType" route prefix, one route per

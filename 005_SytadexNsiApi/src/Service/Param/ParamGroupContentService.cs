@@ -83,7 +83,7 @@ public class ParamGroupContentService(MainNsiDbContext context, IMapper mapper, 
         // The save comes first so the generated Id exists before it is reported to the change log.
         await context.SaveChangesAsync(cancellationToken);
         
-        await misEntityService.ExecuteRelatedProtocolsAsync("paramGroupContent", paramGroupContent.Id, "I");
+        await misEntityService.ExecuteRelatedProtocolsAsync("param_group_content", paramGroupContent.Id, "I");
         
         return new SaveResponse
         {
@@ -104,7 +104,7 @@ public class ParamGroupContentService(MainNsiDbContext context, IMapper mapper, 
         await context.SaveChangesAsync(cancellationToken);
 
         // The update is reported with action "U" under the route id.
-        await misEntityService.ExecuteRelatedProtocolsAsync("paramGroupContent", id, "U");
+        await misEntityService.ExecuteRelatedProtocolsAsync("param_group_content", id, "U");
         return new SaveResponse
         {
             Id = id

@@ -111,7 +111,7 @@ namespace Sytadex.Nsi.Api.Service.Param
 
 
             // Id is assigned by the database during SaveChanges, so this must follow the save.
-            await _misEntityService.ExecuteRelatedProtocolsAsync("paramGroup", paramGroup.Id, "I");
+            await _misEntityService.ExecuteRelatedProtocolsAsync("param_group", paramGroup.Id, "I");
 
             return new SaveResponse
             {
@@ -134,7 +134,7 @@ namespace Sytadex.Nsi.Api.Service.Param
 
             await _context.SaveChangesAsync(cancellationToken);
 
-            await _misEntityService.ExecuteRelatedProtocolsAsync("paramGroup", id, "U");
+            await _misEntityService.ExecuteRelatedProtocolsAsync("param_group", id, "U");
 
             return new SaveResponse
             {

@@ -77,7 +77,7 @@ public class ParamOptionService(MainNsiDbContext context, IMapper mapper, MisEnt
         await _context.SaveChangesAsync(cancellationToken);
         // This runs after SaveChangesAsync so the generated Id exists to send; "I" marks an insert
         // and "U" an update.
-        await _misEntityService.ExecuteRelatedProtocolsAsync("paramOption", paramOption.Id, action: "I");
+        await _misEntityService.ExecuteRelatedProtocolsAsync("param_option", paramOption.Id, action: "I");
         SaveResponse res = new() { Id = paramOption.Id };
         return res;
     }
@@ -88,7 +88,7 @@ public class ParamOptionService(MainNsiDbContext context, IMapper mapper, MisEnt
         _mapper.Map(paramOptionSave, paramOption);
         await _context.SaveChangesAsync(cancellationToken);
 
-        await _misEntityService.ExecuteRelatedProtocolsAsync("paramOption", id, action: "U");
+        await _misEntityService.ExecuteRelatedProtocolsAsync("param_option", id, action: "U");
         SaveResponse res = new() { Id = id };
         return res;
     }
