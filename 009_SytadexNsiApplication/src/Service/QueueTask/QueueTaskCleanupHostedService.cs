@@ -35,10 +35,10 @@ public class QueueTaskCleanupHostedService : IHostedService
     {
         using var scope = _serviceProvider.CreateScope();
         using var context = scope.ServiceProvider.GetService<NsiDbContext>();
-        // The cutoff uses local time, so BeginDate must be local too. At 10:30 only jobs begun
-        // before 09:30 match.
+        // The cutoff uses UTC, as the queue writes BeginDate. At 10:30 only jobs begun before
+        // 09:30 match.
         var tasksInProgress = await context.QueueTasks
-                                             .Where(x => x.State == QueueTaskStateEnum.InProgressState && x.BeginDate < DateTime.Now.AddHours(-1))
+                                             .Where(x => x.State == QueueTaskStateEnum.InProgressState && x.BeginDate < DateTime.UtcNow.AddHours(-1))
                                              .ToListAsync();
         foreach (var queueTask in tasksInProgress)
         {

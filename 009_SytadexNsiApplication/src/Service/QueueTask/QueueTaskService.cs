@@ -101,11 +101,15 @@ public class QueueTaskService : ListService
         if (queueTask.State != QueueTaskStateEnum.NotLaunchedState && queueTask.State != QueueTaskStateEnum.InProgressState)
             throw new DomainException($"Нельзя отменить задачу в статусе '{queueTask.State}'", 400);
 
+        var isRunning = queueTask.State == QueueTaskStateEnum.InProgressState;
         // отмечаем задачу, как доработанную принудительно
         queueTask.State = QueueTaskStateEnum.Cancel;
-        // Only the state is changed here. The worker route reads it when it takes the item and,
-        // for a task that has not started, turns it into InterruptState.
+        // For a task that has not started, the worker route reads the state when it takes the item
+        // and turns it into InterruptState. A running task is stopped through its token after the
+        // save, so the route's InterruptState is written last.
         await _context.SaveChangesAsync(cancellationToken);
+        if (isRunning)
+            _backgroundTaskQueue.CancelWorkItem(taskGuid);
     }
 
     /// <summary>
