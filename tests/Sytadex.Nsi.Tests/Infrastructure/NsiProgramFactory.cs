@@ -20,6 +20,12 @@ public class NsiProgramFactory : WebApplicationFactory<Program>
     /// <summary>Settings given to the program on top of appsettings.json.</summary>
     public Dictionary<string, string?> Settings { get; } = new();
 
+    static NsiProgramFactory()
+    {
+        // As NsiApplicationInit does; Npgsql reads the switch once, on first use, which here comes before the program starts.
+        AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+    }
+
     public NsiProgramFactory()
     {
         ExecuteOnServer($"create database \"{DatabaseName}\"");
