@@ -423,11 +423,13 @@ from nsi.{misRefbookCode}", x => (min_code: (long)x["min_code"], max_code: (long
     {
         // The task is not awaited, so the caller returns before any protocol runs. For that reason
         // it opens its own scope and context instead of using _context. Failures are only logged.
+        // The scope comes from the application's root, as the request's own scope may already be disposed.
+        var scopeFactory = _serviceProvider.GetRequiredService<IServiceScopeFactory>();
         Task.Run(async () =>
         {
             try
             {
-                using var scope = _serviceProvider.CreateScope();
+                using var scope = scopeFactory.CreateScope();
 
                 var context = scope.ServiceProvider.GetService<NsiDbContext>();
 
