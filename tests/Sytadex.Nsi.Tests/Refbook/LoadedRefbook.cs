@@ -12,13 +12,17 @@ public static class LoadedRefbook
     public static readonly (string Name, string Type, string Description)[] Fields =
         [("id", "integer", "Идентификатор"), ("name", "text", "Наименование")];
 
-    /// <summary>Creates the refbook with the versions given ("1.0", ...), each table holding the rows given; returns the version ids.</summary>
+    /// <summary>
+    /// Creates the refbook (unless it exists) with the versions given ("1.0", ...), each table holding the rows given;
+    /// returns the version ids.
+    /// </summary>
     public static async Task<List<int>> CreateAsync(NsiProgramFactory factory, string typeName, string code,
         string[] versions, params string[] names)
     {
-        var refbookId = await factory.ScalarAsync(
-            "insert into nsi_service.refbook(code, name, refbook_type_id) select $1, $2, refbook_type_id from nsi_service.refbook_type where name = $3 returning refbook_id",
-            code, $"Справочник {code}", typeName);
+        var refbookId = await factory.ScalarAsync("select refbook_id from nsi_service.refbook where code = $1", code)
+            ?? await factory.ScalarAsync(
+                "insert into nsi_service.refbook(code, name, refbook_type_id) select $1, $2, refbook_type_id from nsi_service.refbook_type where name = $3 returning refbook_id",
+                code, $"Справочник {code}", typeName);
         var ids = new List<int>();
         foreach (var version in versions)
         {
