@@ -258,15 +258,15 @@ namespace Sytadex.Nsi.Application.Service.Refbook
                 File = new MemoryStream()
             };
 
-            // The latest version reads nsi.<code> whatever the refbook type, unlike GetTableName.
-            var tableName = refbookVersion.Id == lastRefbookVersion.Id ?
+            // As in GetTableName, only the latest version of a "mis" refbook reads nsi.<code>.
+            var tableName = refbookVersion.Id == lastRefbookVersion.Id && refbook.RefbookType.Name == "mis" ?
                 "nsi." + refbookCode :
                 $"nsi.\"{refbookCode}__{version}\"";
 
             // EF Core maps a scalar SqlQueryRaw result from a column named Value and composes
             // FirstOrDefault around it, hence the alias. The name is passed as parameter {0}. The
-            // latest version always counts as present, since it lives in nsi.<code> rather than a
-            // versioned table.
+            // latest "mis" version always counts as present, since it lives in nsi.<code> rather
+            // than a versioned table.
             if (await _context.Database.SqlQueryRaw<bool>(
                 @"
             select exists (
@@ -275,7 +275,7 @@ namespace Sytadex.Nsi.Application.Service.Refbook
                 where
                     table_schema = 'nsi' and 
                     table_name = {0}
-            ) as ""Value""", refbookCode + "__" + version).FirstOrDefaultAsync(cancellationToken) || refbookVersion.Id == lastRefbookVersion.Id)
+            ) as ""Value""", refbookCode + "__" + version).FirstOrDefaultAsync(cancellationToken) || refbookVersion.Id == lastRefbookVersion.Id && refbook.RefbookType.Name == "mis")
             {
                 // Fields are loaded for this version's own id, so the foreign-key joins follow
                 // this version's field list.
