@@ -44,9 +44,11 @@ namespace Sytadex.Nsi.Application.Initializer
 
             foreach (var item in refbookSettings)
             {
-                // Every stored setting must deserialize to the external type; any other type makes
-                // the cast null and reading LoadCron throws.
+                // As in RefbookSettingService.SaveAsync, only an external setting with a LoadCron
+                // schedules a job; a mis setting or an empty cron is skipped.
                 var refbookSetting = JsonSerializer.Deserialize<RefbookSettingDataBase>(item.Data) as RefbookSettingDataExternal;
+                if (string.IsNullOrEmpty(refbookSetting?.LoadCron))
+                    continue;
                 // The job gets its refbook code under "RefbookCode" in its data map.
                 await refbookLoadSchedulerService.AddJobAsync(
                     item.Refbook.Code,
