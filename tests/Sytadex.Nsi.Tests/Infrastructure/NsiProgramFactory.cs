@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
-using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
-using Quartz;
 using Sytadex.Nsi.Api;
 
 namespace Sytadex.Nsi.Tests.Infrastructure;
@@ -37,8 +35,6 @@ public class NsiProgramFactory : WebApplicationFactory<Program>
     {
         builder.UseSetting("SytadexNsi:ConnectionString", ConnectionString);
         builder.UseSetting("SytadexNsi:MigrationConnectionString", ConnectionString);
-        // Quartz keeps its schedulers by name for the whole process: each program gets its own.
-        builder.ConfigureServices(services => services.Configure<QuartzOptions>(options => options.SchedulerName = DatabaseName));
         foreach (var (key, value) in Settings)
             builder.UseSetting(key, value);
     }

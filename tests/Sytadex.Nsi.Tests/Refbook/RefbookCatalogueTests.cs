@@ -14,6 +14,7 @@ public class RefbookCatalogueTests
         var client = factory.CreateClient();
         const string oid = "1.2.643.5.1.13.13.11.1040";
         await LoadedRefbook.CreateAsync(factory, "nsi.rosminzdrav.ru", oid, ["1.0", "1.1"], "Первая");
+        await factory.ScalarAsync("insert into nsi_service.frnsi_refbook(refbook_id, codes) select refbook_id, 'OID' from nsi_service.refbook where code = $1", oid);
 
         var page = await client.GetFromJsonAsync<JsonNode>("refbook/view?typeName=mis&term=ЕДИНИЦ&pageNumber=1&pageSize=10");
         Assert.Equal("unit", Assert.Single(page!["items"]!.AsArray())!["code"]!.GetValue<string>());
