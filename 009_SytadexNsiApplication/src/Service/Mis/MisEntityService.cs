@@ -405,11 +405,11 @@ select
 			then code::bigint
 			else 10000		
 	end) as max_code
-from nsi.{misRefbookCode}", x => (min_code: (long)x["min_code"], max_code: (long)x["max_code"])).FirstOrDefault();
+from nsi.{misRefbookCode}", x => (min_code: x["min_code"] as long? ?? 10000, max_code: x["max_code"] as long? ?? 10000)).FirstOrDefault();
 
         // Codes that don't match the mask count as 10000. If the smallest code is negative,
         // numbering continues downward (min -3 gives -4). Otherwise it continues upward (max 42
-        // gives 43). If no code matches, the result is 10001.
+        // gives 43). If no code matches, or the table is empty, the result is 10001.
         var result = minCode < 0 ? minCode - 1 : maxCode + 1;
 
         return result.ToString();
