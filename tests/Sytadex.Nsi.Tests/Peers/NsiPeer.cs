@@ -63,26 +63,26 @@ public sealed class NsiPeer : IAsyncDisposable
         Client = new HttpClient { BaseAddress = new Uri(Url) };
     }
 
-    /// <summary>Starts a peer and waits until it answers /health.</summary>
-    public static async Task<NsiPeer> StartAsync(IDictionary<string, string>? settings = null)
+    /// <summary>Starts a peer; <see cref="WaitUntilHealthyAsync"/> waits for it to answer.</summary>
+    public static NsiPeer Start(IDictionary<string, string>? settings = null) => new(settings ?? new Dictionary<string, string>());
+
+    /// <summary>Waits (at most 90 s) until the peer answers /health.</summary>
+    public async Task WaitUntilHealthyAsync()
     {
-        var peer = new NsiPeer(settings ?? new Dictionary<string, string>());
-        var deadline = DateTime.UtcNow.AddSeconds(60);
-        while (DateTime.UtcNow < deadline && !peer._process.HasExited)
+        var deadline = DateTime.UtcNow.AddSeconds(90);
+        while (DateTime.UtcNow < deadline && !_process.HasExited)
         {
             try
             {
-                if ((await peer.Client.GetAsync("health")).IsSuccessStatusCode)
-                    return peer;
+                if ((await Client.GetAsync("health")).IsSuccessStatusCode)
+                    return;
             }
             catch (HttpRequestException)
             {
             }
             await Task.Delay(250);
         }
-        var output = peer.Output;
-        await peer.DisposeAsync();
-        throw new InvalidOperationException($"The peer did not start:\n{output}");
+        throw new InvalidOperationException($"The peer did not start:\n{Output}");
     }
 
     /// <summary>What the peer wrote to its console.</summary>

@@ -24,16 +24,19 @@ public class PeerPair : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        Peer = await NsiPeer.StartAsync(PeerSettings);
+        // Both start at once: the local program needs only the peer's address until it is asked something.
+        Peer = NsiPeer.Start(PeerSettings);
         Local.Settings["SytadexNsi:NsiSytadex:DataSources:0:Name"] = DataSourceName;
         Local.Settings["SytadexNsi:NsiSytadex:DataSources:0:Suffix"] = "p";
         Local.Settings["SytadexNsi:NsiSytadex:DataSources:0:NsiApiUrl"] = Peer.Url;
         foreach (var (key, value) in LocalSettings)
             Local.Settings[key] = value;
-        LocalClient = Local.CreateClient();
+        var localStart = Task.Run(Local.CreateClient);
+        await Peer.WaitUntilHealthyAsync();
+        LocalClient = await localStart;
     }
 
-    public async Task DisposeAsync()
+    public virtual async Task DisposeAsync()
     {
         await Local.DisposeAsync();
         await Peer.DisposeAsync();
