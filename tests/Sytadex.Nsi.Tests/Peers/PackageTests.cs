@@ -85,11 +85,11 @@ public class PackageTests(PackagePair pair) : IClassFixture<PackagePair>
         await local.ScalarAsync("insert into nsi.recipe_form(code, name) values ('local', 'Местный')");
 
         // The first package through the peer's list.
-        var groups = await client.GetFromJsonAsync<JsonObject>("sytadexRefbook/exportPackageGroup/view?dataSourceName=peer&term=forms&pageNumber=1&pageSize=10");
+        var groups = await client.GetFromJsonAsync<JsonObject>($"sytadexRefbook/exportPackageGroup/view?dataSourceName={pair.DataSourceName}&term=forms&pageNumber=1&pageSize=10");
         Assert.Equal(groupId, (int)Assert.Single(groups!["items"]!.AsArray())!["id"]!);
-        (await client.PostAsJsonAsync("sytadexRefbook/exportPackage/download", new { dataSourceName = "peer", exportPackageId = first, validatePreviousPackage = true })).EnsureSuccessStatusCode();
+        (await client.PostAsJsonAsync("sytadexRefbook/exportPackage/download", new { dataSourceName = pair.DataSourceName, exportPackageId = first, validatePreviousPackage = true })).EnsureSuccessStatusCode();
         Assert.All(await PeerPair.WaitForQueueAsync(local.ConnectionString), x => Assert.Equal(Complete, x.State));
-        var packages = await client.GetFromJsonAsync<JsonObject>("sytadexRefbook/exportPackage/view?dataSourceName=peer&exportPackageGroupName=forms&pageNumber=1&pageSize=10");
+        var packages = await client.GetFromJsonAsync<JsonObject>($"sytadexRefbook/exportPackage/view?dataSourceName={pair.DataSourceName}&exportPackageGroupName=forms&pageNumber=1&pageSize=10");
         Assert.Equal(["1:true", "2:false"], packages!["items"]!.AsArray().Select(x => $"{x!["version"]}:{x["isLoaded"]}").Order());
         var peerGuid = await peer.ScalarAsync("select recipe_form_guid from nsi.recipe_form where code = '2'");
         Assert.Equal(peerGuid, await local.ScalarAsync("select rf.recipe_form_guid from nsi.trn t join nsi.recipe_form rf using (recipe_form_id)"));

@@ -4,11 +4,15 @@ namespace Sytadex.Nsi.Tests.Peers;
 
 /// <summary>
 /// Two running instances of the program, each on its own fresh database: the peer (its own process on a real
-/// port) and the local one (in the test process), which knows the peer as data source "peer" with suffix "p".
+/// port) and the local one (in the test process), which knows the peer as a data source with suffix "p".
 /// </summary>
 public class PeerPair : IAsyncLifetime
 {
-    public const string DataSourceName = "peer";
+    /// <summary>
+    /// The peer's data source name, one per pair: packages loaded from a peer go to temporary files named after
+    /// it, which pairs running side by side must not share.
+    /// </summary>
+    public string DataSourceName { get; } = $"peer{Guid.NewGuid():N}"[..12];
 
     public NsiPeer Peer { get; private set; } = null!;
 

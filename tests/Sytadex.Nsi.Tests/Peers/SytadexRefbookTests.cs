@@ -14,9 +14,9 @@ public class SytadexRefbookTests(PeerPair pair) : IClassFixture<PeerPair>
         var client = pair.LocalClient;
 
         var dataSources = await client.GetFromJsonAsync<JsonObject>("nsiSytadex/dataSource");
-        Assert.Equal("peer", (string?)dataSources!["items"]![0]!["name"]);
+        Assert.Equal(pair.DataSourceName, (string?)dataSources!["items"]![0]!["name"]);
 
-        var dictionary = await client.GetFromJsonAsync<JsonObject>("nsiSytadex/searchDictionary?dataSourceName=peer&term=unit&pageNumber=1&pageSize=10");
+        var dictionary = await client.GetFromJsonAsync<JsonObject>($"nsiSytadex/searchDictionary?dataSourceName={pair.DataSourceName}&term=unit&pageNumber=1&pageSize=10");
         var unit = Assert.Single(dictionary!["items"]!.AsArray());
         Assert.Equal("unit_p", (string?)unit!["code"]);
         Assert.Equal("Единицы измерения", (string?)unit["name"]);
@@ -39,7 +39,7 @@ public class SytadexRefbookTests(PeerPair pair) : IClassFixture<PeerPair>
         await local.ScalarAsync("insert into nsi.recipe_form(code, name) values ('local', 'Местный')");
 
         foreach (var code in new[] { "recipe_form_p", "trn_p" })
-            (await client.PostAsJsonAsync("sytadexRefbook/download", new { dataSourceName = "peer", code })).EnsureSuccessStatusCode();
+            (await client.PostAsJsonAsync("sytadexRefbook/download", new { dataSourceName = pair.DataSourceName, code })).EnsureSuccessStatusCode();
         Assert.Equal("Торговые наименования", await local.ScalarAsync("select name from nsi_service.refbook where code = 'trn_p'"));
 
         // The trade names come first: copied, but not merged while the recipe forms are missing.
