@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 using Npgsql;
 using Sytadex.Nsi.Tests.Infrastructure;
 
@@ -33,6 +34,12 @@ public sealed class SqlServerProcess : IDisposable
     public string ConnectionString => $"{NsiProgramFactory.ServerConnectionString};Database={_database}";
 
     public string Address { get; }
+
+    static SqlServerProcess()
+    {
+        // The program's Npgsql settings (NsiProgramFactory) are taken before this fixture first uses Npgsql.
+        RuntimeHelpers.RunClassConstructor(typeof(NsiProgramFactory).TypeHandle);
+    }
 
     public SqlServerProcess()
     {

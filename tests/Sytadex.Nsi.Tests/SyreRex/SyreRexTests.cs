@@ -1,5 +1,6 @@
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
+using Sytadex.Nsi.Domain.Entities;
 using Sytadex.Nsi.Tests.Infrastructure;
 
 namespace Sytadex.Nsi.Tests.SyreRex;
@@ -20,6 +21,50 @@ public class SyreRexTests(SqlServerProcess sqlServer) : IClassFixture<SqlServerP
         Assert.Equal("4 Post_tm:Должности,Diet_tm:Диеты отделений", $"{page["page"]!["totalCount"]} {Items(page)}");
         page = await GetAsync(client, "nsiSyreRex/searchDictionary?dataSourceName=ТМ&term=ОТДЕЛ&pageNumber=1&pageSize=10");
         Assert.Equal("2 Dept_tm:Отделения,Diet_tm:Диеты отделений", $"{page["page"]!["totalCount"]} {Items(page)}");
+    }
+
+    [Fact]
+    public async Task Table_is_registered_and_its_versions_loaded_minor_then_major_when_the_fields_change()
+    {
+        await using var factory = Start();
+        var client = factory.CreateClient();
+        (await client.PostAsJsonAsync("syreRexRefbook/download", new { dataSourceName = "ТМ", code = "Dept_tm" })).EnsureSuccessStatusCode();
+        Assert.Equal("Отделения syreRex", await factory.ScalarAsync(
+            "select r.name || ' ' || t.name from nsi_service.refbook r join nsi_service.refbook_type t using (refbook_type_id) where r.code = 'Dept_tm'"));
+
+        Assert.Equal(QueueTaskStateEnum.CompleteState, await QueueDownloadAsync(client));
+        Assert.Equal("1|01|Терапия|2|1.5000|2024-02-03|f|a3f1a250-83cb-4901-b698-226f3744d4da, 2|02|Хирургия 'Б'|1|t", await factory.ScalarAsync(
+            "select string_agg(concat_ws('|', deptid, code, name, \"order\", rate, begdate::date, closed, guid), ', ' order by deptid) from nsi.\"Dept_tm__1.0\""));
+        Assert.Equal("begdate timestamptz Начало, closed boolean Закрыто, code text Код, deptid integer Идентификатор, guid uuid Guid, name text Наименование, order integer Порядок, rate decimal Ставка",
+            await factory.ScalarAsync("select string_agg(f.name || ' ' || f.data_type || ' ' || f.description, ', ' order by f.name) from nsi_service.refbook_version_field f join nsi_service.refbook_version v using (refbook_version_id) join nsi_service.refbook r using (refbook_id) where r.code = 'Dept_tm' and v.major = 1 and v.minor = 0"));
+
+        Assert.Equal(QueueTaskStateEnum.CompleteState, await QueueDownloadAsync(client));
+        sqlServer.Execute("insert into x_docelemdef values (1, 'Beds', 'Койки', '', 15, 2, 0, 1); alter table dept add beds smallint default 30");
+        try
+        {
+            Assert.Equal(QueueTaskStateEnum.CompleteState, await QueueDownloadAsync(client));
+        }
+        finally
+        {
+            sqlServer.Execute("delete from x_docelemdef where name = 'Beds'; alter table dept drop column beds");
+        }
+        Assert.Equal("1.0,1.1,2.0", await factory.ScalarAsync("select string_agg(major || '.' || minor, ',' order by major, minor) from nsi_service.refbook_version join nsi_service.refbook using (refbook_id) where code = 'Dept_tm'"));
+        Assert.Equal(60L, await factory.ScalarAsync("select sum(beds) from nsi.\"Dept_tm__2.0\""));
+    }
+
+    private static async Task<QueueTaskStateEnum> QueueDownloadAsync(HttpClient client)
+    {
+        var response = await client.PostAsJsonAsync("syreRexRefbook/Dept_tm/version/queueDownload", new { });
+        Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
+        var guid = await response.Content.ReadFromJsonAsync<Guid>();
+        for (var i = 0; i < 120; i++)
+        {
+            var state = (QueueTaskStateEnum)(int)(await GetAsync(client, $"queueTask/view?guid={guid}&pageNumber=1&pageSize=1"))["items"]![0]!["state"]!;
+            if (state is not (QueueTaskStateEnum.NotLaunchedState or QueueTaskStateEnum.InProgressState))
+                return state;
+            await Task.Delay(500);
+        }
+        throw new TimeoutException();
     }
 
     private NsiProgramFactory Start()
