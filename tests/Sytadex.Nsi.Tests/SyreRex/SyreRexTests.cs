@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Text;
 using System.Text.Json.Nodes;
 using Sytadex.Nsi.Domain.Entities;
 using Sytadex.Nsi.Tests.Infrastructure;
@@ -52,11 +53,35 @@ public class SyreRexTests(SqlServerProcess sqlServer) : IClassFixture<SqlServerP
         Assert.Equal(60L, await factory.ScalarAsync("select sum(beds) from nsi.\"Dept_tm__2.0\""));
     }
 
+    [Fact]
+    public async Task RefbookLoadJob_queues_the_download_of_a_syreRex_refbook()
+    {
+        await using var factory = Start();
+        var client = factory.CreateClient();
+        (await client.PostAsJsonAsync("syreRexRefbook/download", new { dataSourceName = "ТМ", code = "Dept_tm" })).EnsureSuccessStatusCode();
+
+        // A cron that fires once, two seconds from now.
+        var at = DateTime.Now.AddSeconds(2);
+        (await client.PostAsync("refbook/Dept_tm/setting", new StringContent(
+            $$"""{"!t":"RefbookSettingDataExternal","loadCron":"{{at:s m H d M}} ? {{at.Year}}"}""", Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
+
+        Guid? task = null;
+        for (var i = 0; i < 60 && task == null; i++, await Task.Delay(500))
+            task = await factory.ScalarAsync("select queue_task_guid from nsi_service.queue_task where type = $1",
+                (int)QueueTaskTypeEnum.SyreRexRefbookVersionDownload) as Guid?;
+        Assert.Equal(QueueTaskStateEnum.CompleteState, await FinishedAsync(client, task!.Value));
+        Assert.Equal(2L, await factory.ScalarAsync("select count(*) from nsi.\"Dept_tm__1.0\""));
+    }
+
     private static async Task<QueueTaskStateEnum> QueueDownloadAsync(HttpClient client)
     {
         var response = await client.PostAsJsonAsync("syreRexRefbook/Dept_tm/version/queueDownload", new { });
-        Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
-        var guid = await response.Content.ReadFromJsonAsync<Guid>();
+        response.EnsureSuccessStatusCode();
+        return await FinishedAsync(client, await response.Content.ReadFromJsonAsync<Guid>());
+    }
+
+    private static async Task<QueueTaskStateEnum> FinishedAsync(HttpClient client, Guid guid)
+    {
         for (var i = 0; i < 120; i++)
         {
             var state = (QueueTaskStateEnum)(int)(await GetAsync(client, $"queueTask/view?guid={guid}&pageNumber=1&pageSize=1"))["items"]![0]!["state"]!;
