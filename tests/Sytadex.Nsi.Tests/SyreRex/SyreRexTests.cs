@@ -69,24 +69,70 @@ public class SyreRexTests(SqlServerProcess sqlServer) : IClassFixture<SqlServerP
         for (var i = 0; i < 60 && task == null; i++, await Task.Delay(500))
             task = await factory.ScalarAsync("select queue_task_guid from nsi_service.queue_task where type = $1",
                 (int)QueueTaskTypeEnum.SyreRexRefbookVersionDownload) as Guid?;
-        Assert.Equal(QueueTaskStateEnum.CompleteState, await FinishedAsync(client, task!.Value));
+        Assert.Equal(QueueTaskStateEnum.CompleteState, (await FinishedAsync(client, task!.Value)).State);
         Assert.Equal(2L, await factory.ScalarAsync("select count(*) from nsi.\"Dept_tm__1.0\""));
+    }
+
+    [Fact]
+    public async Task Unload_act_fills_its_temp_tables_and_runs_its_script_in_one_transaction()
+    {
+        await using var factory = Start();
+        var client = factory.CreateClient();
+        sqlServer.Execute("truncate target");
+
+        Assert.Equal("CompleteState", await ExecuteUnloadAsync(client,
+            "insert into target(deptid, name, begdate, closed) select deptid, name, begdate, closed from #Dept"));
+        Assert.Equal("150 11325 It's 1 2024-01-02 00:00:00 75", sqlServer.Execute(
+            "select count(*) || ' ' || sum(deptid) || ' ' || min(name) || ' ' || min(deptid) || ' ' || min(begdate) || ' ' || sum(closed) from target"));
+
+        Assert.StartsWith("ErrorState Ошибка выполнения 'Выгрузка в ТМ'", await ExecuteUnloadAsync(client,
+            "insert into target(deptid) select deptid from #Dept; insert into absent(id) values (1)"));
+        Assert.Equal(150L, sqlServer.Execute("select count(*) from target"));
+    }
+
+    private static async Task<string> ExecuteUnloadAsync(HttpClient client, string script)
+    {
+        var protocol = new JsonObject
+        {
+            ["name"] = "Выгрузка отделений",
+            ["acts"] = new JsonArray(new JsonObject
+            {
+                ["!t"] = "UnloadToSyreRexProtocolAct",
+                ["name"] = "в ТМ",
+                ["syreRexDataSourceName"] = "ТМ",
+                ["tempTables"] = new JsonArray(new JsonObject
+                {
+                    ["name"] = "Dept",
+                    ["script"] = "select g as deptid, case g when 1 then 'It''s' else 'Отделение ' || g end as name, " +
+                                 "date '2024-01-01' + g as begdate, g % 2 = 0 as closed from generate_series(1, 150) g",
+                }),
+                ["script"] = script,
+            }),
+        };
+        var created = await client.PostAsJsonAsync("protocol", protocol);
+        created.EnsureSuccessStatusCode();
+        var id = (int)(await created.Content.ReadFromJsonAsync<JsonNode>())!["id"]!;
+        var queued = await client.PostAsync($"protocol/{id}/queueExecute", new FormUrlEncodedContent([]));
+        Assert.True(queued.IsSuccessStatusCode, await queued.Content.ReadAsStringAsync());
+        var task = await FinishedAsync(client, await queued.Content.ReadFromJsonAsync<Guid>());
+        return $"{task.State} {task.ErrorMessage}".TrimEnd();
     }
 
     private static async Task<QueueTaskStateEnum> QueueDownloadAsync(HttpClient client)
     {
         var response = await client.PostAsJsonAsync("syreRexRefbook/Dept_tm/version/queueDownload", new { });
         response.EnsureSuccessStatusCode();
-        return await FinishedAsync(client, await response.Content.ReadFromJsonAsync<Guid>());
+        return (await FinishedAsync(client, await response.Content.ReadFromJsonAsync<Guid>())).State;
     }
 
-    private static async Task<QueueTaskStateEnum> FinishedAsync(HttpClient client, Guid guid)
+    private static async Task<(QueueTaskStateEnum State, string? ErrorMessage)> FinishedAsync(HttpClient client, Guid guid)
     {
         for (var i = 0; i < 120; i++)
         {
-            var state = (QueueTaskStateEnum)(int)(await GetAsync(client, $"queueTask/view?guid={guid}&pageNumber=1&pageSize=1"))["items"]![0]!["state"]!;
+            var task = (await GetAsync(client, $"queueTask/view?guid={guid}&pageNumber=1&pageSize=1"))["items"]![0]!;
+            var state = (QueueTaskStateEnum)(int)task["state"]!;
             if (state is not (QueueTaskStateEnum.NotLaunchedState or QueueTaskStateEnum.InProgressState))
-                return state;
+                return (state, (string?)task["errorMessage"]);
             await Task.Delay(500);
         }
         throw new TimeoutException();
