@@ -24,7 +24,7 @@ public sealed class SqlServerProcess : IDisposable
         create table dept(deptid int, code varchar(20), name varchar(255), "order" int, rate decimal(16, 4), begdate timestamp,
             closed bool, guid uuid);
         insert into dept values (1, '01', 'Терапия', 2, 1.5, '2024-02-03 10:00', false, 'a3f1a250-83cb-4901-b698-226f3744d4da'),
-            (2, '02', 'Хирургия ''Б''', 1, null, null, true, null);
+            (2, '02', 'Хирургия ''Б'' {2}', 1, null, null, true, null);
         create table target(deptid int, name varchar(255), begdate timestamp, closed int);
         """;
 

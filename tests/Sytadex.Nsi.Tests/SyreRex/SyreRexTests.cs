@@ -34,7 +34,7 @@ public class SyreRexTests(SqlServerProcess sqlServer) : IClassFixture<SqlServerP
             "select r.name || ' ' || t.name from nsi_service.refbook r join nsi_service.refbook_type t using (refbook_type_id) where r.code = 'Dept_tm'"));
 
         Assert.Equal(QueueTaskStateEnum.CompleteState, await QueueDownloadAsync(client));
-        Assert.Equal("1|01|Терапия|2|1.5000|2024-02-03|f|a3f1a250-83cb-4901-b698-226f3744d4da, 2|02|Хирургия 'Б'|1|t", await factory.ScalarAsync(
+        Assert.Equal("1|01|Терапия|2|1.5000|2024-02-03|f|a3f1a250-83cb-4901-b698-226f3744d4da, 2|02|Хирургия 'Б' {2}|1|t", await factory.ScalarAsync(
             "select string_agg(concat_ws('|', deptid, code, name, \"order\", rate, begdate::date, closed, guid), ', ' order by deptid) from nsi.\"Dept_tm__1.0\""));
         Assert.Equal("begdate timestamptz Начало, closed boolean Закрыто, code text Код, deptid integer Идентификатор, guid uuid Guid, name text Наименование, order integer Порядок, rate decimal Ставка",
             await factory.ScalarAsync("select string_agg(f.name || ' ' || f.data_type || ' ' || f.description, ', ' order by f.name) from nsi_service.refbook_version_field f join nsi_service.refbook_version v using (refbook_version_id) join nsi_service.refbook r using (refbook_id) where r.code = 'Dept_tm' and v.major = 1 and v.minor = 0"));
