@@ -5,8 +5,7 @@ namespace SqlServer;
 /// </summary>
 public class TdsColumn
 {
-    public const byte IntN = 0x26, BitN = 0x68, FloatN = 0x6D, Guid = 0x24, DateN = 0x28, DateTimeN = 0x6F,
-        DecimalN = 0x6A, NVarChar = 0xE7, VarBinary = 0xA5;
+    public const byte IntN = 0x26, BitN = 0x68, Guid = 0x24, DateN = 0x28, DateTimeN = 0x6F, DecimalN = 0x6A, NVarChar = 0xE7;
 
     public required string Name { get; init; }
     public required byte Type { get; init; }
@@ -14,9 +13,8 @@ public class TdsColumn
     public byte Scale { get; set; }
 
     /// <summary>
-    /// int2/int4/int8 → smallint/int/bigint, bool → bit, numeric → decimal(38, s), float4/8 → real/float,
-    /// uuid → uniqueidentifier, date → date, timestamp → datetime, bytea → varbinary(max), anything else →
-    /// nvarchar(max).
+    /// int2/int4/int8 → smallint/int/bigint, bool → bit, numeric → decimal(38, s), uuid → uniqueidentifier,
+    /// date → date, timestamp → datetime, anything else (text) → nvarchar(max).
     /// </summary>
     public static TdsColumn For(string name, Type type, string dataTypeName) => type switch
     {
@@ -25,12 +23,9 @@ public class TdsColumn
         _ when type == typeof(long) => new TdsColumn { Name = name, Type = IntN, Length = 8 },
         _ when type == typeof(bool) => new TdsColumn { Name = name, Type = BitN, Length = 1 },
         _ when type == typeof(decimal) => new TdsColumn { Name = name, Type = DecimalN },
-        _ when type == typeof(float) => new TdsColumn { Name = name, Type = FloatN, Length = 4 },
-        _ when type == typeof(double) => new TdsColumn { Name = name, Type = FloatN, Length = 8 },
         _ when type == typeof(System.Guid) => new TdsColumn { Name = name, Type = Guid, Length = 16 },
         _ when type == typeof(DateOnly) || type == typeof(DateTime) && dataTypeName == "date" => new TdsColumn { Name = name, Type = DateN },
         _ when type == typeof(DateTime) => new TdsColumn { Name = name, Type = DateTimeN, Length = 8 },
-        _ when type == typeof(byte[]) => new TdsColumn { Name = name, Type = VarBinary },
         _ => new TdsColumn { Name = name, Type = NVarChar },
     };
 }

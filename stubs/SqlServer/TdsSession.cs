@@ -47,8 +47,9 @@ public class TdsSession
                     case Rpc: await SendAsync(await CallAsync(data)); break;
                     case TransactionManager: await SendAsync(await TransactionAsync(data)); break;
                     case Attention:
+                        // Statements run to their end before the next message is read: only the acknowledgement is left.
                         var writer = new TdsWriter();
-                        writer.DoneToken(TdsWriter.Done, TdsWriter.DoneAttention, 0, 0);
+                        writer.DoneToken(Done, TdsWriter.DoneAttention, 0, 0);
                         await SendAsync(writer.ToArray());
                         break;
                 }
@@ -67,6 +68,7 @@ public class TdsSession
     /// <summary>Version 15.0, encryption not supported (the client connects with Encrypt=False), no instance, no MARS.</summary>
     private static byte[] PreLoginResponse()
     {
+        // Options as (token, big-endian offset, big-endian length), a terminator, then the values.
         byte[] options = [0x00, 0, 21, 0, 6, 0x01, 0, 27, 0, 1, 0x02, 0, 28, 0, 1, 0x04, 0, 29, 0, 1, 0xFF];
         return [.. options, 15, 0, 0, 0, 0, 0, 2, 0, 0];
     }
@@ -115,35 +117,15 @@ public class TdsSession
         return await ExecuteAsync((string)values[0].Value!, values.Skip(2).ToList(), TdsWriter.DoneInProc);
     }
 
-    /// <summary>A parameter value of a character type: nvarchar/varchar (n or max) or ntext.</summary>
+    /// <summary>A parameter value: nvarchar(n), the type the client gives strings (the statement included).</summary>
     private static object? ReadParameterValue(BinaryReader reader)
     {
         var type = reader.ReadByte();
-        Encoding encoding = type is 0xE7 or 0x63 ? Encoding.Unicode : Encoding.Latin1;
-        switch (type)
-        {
-            case 0xE7:
-            case 0xA7:
-                var maxLength = reader.ReadUInt16();
-                reader.ReadBytes(5);
-                if (maxLength == 0xFFFF)
-                {
-                    if (reader.ReadUInt64() == ulong.MaxValue) return null;
-                    var text = new MemoryStream();
-                    for (var chunk = reader.ReadUInt32(); chunk > 0; chunk = reader.ReadUInt32())
-                        text.Write(reader.ReadBytes((int)chunk));
-                    return encoding.GetString(text.ToArray());
-                }
-                var length = reader.ReadUInt16();
-                return length == 0xFFFF ? null : encoding.GetString(reader.ReadBytes(length));
-            case 0x63:
-                reader.ReadInt32();
-                reader.ReadBytes(5);
-                var longLength = reader.ReadInt32();
-                return longLength < 0 ? null : encoding.GetString(reader.ReadBytes(longLength));
-            default:
-                throw new NotSupportedException($"Parameter type 0x{type:X2} is not supported by the stand-in");
-        }
+        if (type != 0xE7 || reader.ReadUInt16() == 0xFFFF)
+            throw new NotSupportedException($"Parameter type 0x{type:X2} is not supported by the stand-in");
+        reader.ReadBytes(5);
+        var length = reader.ReadUInt16();
+        return length == 0xFFFF ? null : Encoding.Unicode.GetString(reader.ReadBytes(length));
     }
 
     /// <summary>Transaction manager requests: begin (5), commit (7), rollback (8) of a local transaction.</summary>

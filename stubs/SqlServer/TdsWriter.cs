@@ -74,7 +74,6 @@ public class TdsWriter
             {
                 case TdsColumn.IntN:
                 case TdsColumn.BitN:
-                case TdsColumn.FloatN:
                 case TdsColumn.Guid:
                 case TdsColumn.DateTimeN:
                     _writer.Write(column.Length);
@@ -87,9 +86,6 @@ public class TdsWriter
                 case TdsColumn.NVarChar:
                     _writer.Write((ushort)0xFFFF);
                     _writer.Write(Collation);
-                    break;
-                case TdsColumn.VarBinary:
-                    _writer.Write((ushort)0xFFFF);
                     break;
             }
             BVarChar(column.Name);
@@ -104,9 +100,9 @@ public class TdsWriter
         {
             var column = columns[i];
             var value = values[i];
-            if (column.Type is TdsColumn.NVarChar or TdsColumn.VarBinary)
+            if (column.Type == TdsColumn.NVarChar)
             {
-                Plp(value == null ? null : value as byte[] ?? Encoding.Unicode.GetBytes(value.ToString()!));
+                Plp(value == null ? null : Encoding.Unicode.GetBytes(value.ToString()!));
                 continue;
             }
             if (value == null)
@@ -125,11 +121,6 @@ public class TdsWriter
                 case TdsColumn.BitN:
                     _writer.Write((byte)1);
                     _writer.Write((bool)value ? (byte)1 : (byte)0);
-                    break;
-                case TdsColumn.FloatN:
-                    _writer.Write(column.Length);
-                    if (column.Length == 4) _writer.Write((float)value);
-                    else _writer.Write((double)value);
                     break;
                 case TdsColumn.Guid:
                     _writer.Write((byte)16);
