@@ -1,0 +1,18 @@
+// Стенд внешних реестров, из которых программа загружает справочники: ФРНСИ (/frnsi), ФФОМС и его
+// портал (/ffoms, /ffoms-portal). Каждый реестр отвечает под своим префиксом пути и строит ответы из
+// файла данных, заданного в командной строке: --frnsi <файл.json> --ffoms <файл.json>.
+// Адрес задаётся ключом --urls (порт 0 — любой свободный) и печатается после запуска.
+using ExternalHosts;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.Logging.SetMinimumLevel(LogLevel.Warning);
+var app = builder.Build();
+
+if (app.Configuration["frnsi"] is { } frnsiFile)
+    FrnsiHost.Map(app, frnsiFile);
+if (app.Configuration["ffoms"] is { } ffomsFile)
+    FfomsHost.Map(app, ffomsFile);
+
+await app.StartAsync();
+Console.WriteLine(string.Join(" ", app.Urls));
+await app.WaitForShutdownAsync();
