@@ -1,5 +1,3 @@
-using System.IO.Compression;
-using System.Text;
 using System.Text.Json.Nodes;
 using static ExternalHosts.HostData;
 
@@ -75,19 +73,8 @@ public static class FrnsiHost
             if (version is null)
                 return Results.NotFound();
 
-            var csv = new StringBuilder();
-            csv.AppendLine(string.Join(";", version["fields"]!.AsArray().Select(x => Text(x, "field"))));
-            foreach (var row in version["rows"]!.AsArray())
-                csv.AppendLine(string.Join(";", row!.AsArray().Select(x => Quote(x?.GetValue<string>()))));
-
-            using var zip = new MemoryStream();
-            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create))
-            using (var writer = new StreamWriter(archive.CreateEntry(stem + ".csv").Open(), new UTF8Encoding(false)))
-                writer.Write(csv);
-            return Results.File(zip.ToArray(), "application/zip", name);
+            var csv = Csv(version["fields"]!.AsArray().Select(x => Text(x, "field")), version["rows"]!.AsArray());
+            return Results.File(Zip(stem + ".csv", csv), "application/zip", name);
         });
     }
-
-    private static string Quote(string? value) =>
-        value is null ? "" : value.IndexOfAny([';', '"', '\n', '\r']) < 0 ? value : "\"" + value.Replace("\"", "\"\"") + "\"";
 }

@@ -1,3 +1,5 @@
+using System.IO.Compression;
+using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -40,4 +42,32 @@ public static class HostData
     /// Ответ JSON с именами свойств как они записаны.
     /// </summary>
     public static IResult Json(object value, int statusCode = 200) => Results.Json(value, Plain, statusCode: statusCode);
+
+    /// <summary>
+    /// Текст CSV: строка заголовка (если задана) и строки значений; значение с разделителем, кавычкой
+    /// или переводом строки берётся в кавычки.
+    /// </summary>
+    public static string Csv(IEnumerable<string>? header, JsonArray rows, char delimiter = ';')
+    {
+        static string Quote(string? value, char delimiter) =>
+            value is null ? "" : value.IndexOfAny([delimiter, '"', '\n', '\r']) < 0 ? value : "\"" + value.Replace("\"", "\"\"") + "\"";
+        var csv = new StringBuilder();
+        if (header is not null)
+            csv.AppendLine(string.Join(delimiter, header.Select(x => Quote(x, delimiter))));
+        foreach (var row in rows)
+            csv.AppendLine(string.Join(delimiter, row!.AsArray().Select(x => Quote(x?.GetValue<string>(), delimiter))));
+        return csv.ToString();
+    }
+
+    /// <summary>
+    /// Архив zip с одним файлом в UTF-8.
+    /// </summary>
+    public static byte[] Zip(string entry, string text)
+    {
+        using var zip = new MemoryStream();
+        using (var archive = new ZipArchive(zip, ZipArchiveMode.Create))
+        using (var writer = new StreamWriter(archive.CreateEntry(entry).Open(), new UTF8Encoding(false)))
+            writer.Write(text);
+        return zip.ToArray();
+    }
 }

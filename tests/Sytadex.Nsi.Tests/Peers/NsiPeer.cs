@@ -25,7 +25,7 @@ public sealed class NsiPeer : IAsyncDisposable
 
     public HttpClient Client { get; }
 
-    private NsiPeer(IDictionary<string, string> settings)
+    private NsiPeer(IDictionary<string, string> settings, IDictionary<string, string>? environment)
     {
         ExecuteOnServer($"create database \"{DatabaseName}\"");
         var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -53,6 +53,8 @@ public sealed class NsiPeer : IAsyncDisposable
             all[key] = value;
         foreach (var (key, value) in all)
             start.ArgumentList.Add($"--{key}={value}");
+        foreach (var (key, value) in environment ?? new Dictionary<string, string>())
+            start.Environment[key] = value;
 
         _process = new Process { StartInfo = start };
         _process.OutputDataReceived += (_, e) => { lock (_output) _output.AppendLine(e.Data); };
@@ -63,8 +65,9 @@ public sealed class NsiPeer : IAsyncDisposable
         Client = new HttpClient { BaseAddress = new Uri(Url) };
     }
 
-    /// <summary>Starts a peer; <see cref="WaitUntilHealthyAsync"/> waits for it to answer.</summary>
-    public static NsiPeer Start(IDictionary<string, string>? settings = null) => new(settings ?? new Dictionary<string, string>());
+    /// <summary>Starts a peer (with extra environment variables, if given); <see cref="WaitUntilHealthyAsync"/> waits for it to answer.</summary>
+    public static NsiPeer Start(IDictionary<string, string>? settings = null, IDictionary<string, string>? environment = null) =>
+        new(settings ?? new Dictionary<string, string>(), environment);
 
     /// <summary>Waits (at most 90 s) until the peer answers /health.</summary>
     public async Task WaitUntilHealthyAsync()

@@ -26,6 +26,9 @@ public sealed class ExternalHostsProcess : IDisposable
                      "--urls", "http://127.0.0.1:0",
                      "--frnsi", Path.Combine(data, "frnsi.json"),
                      "--ffoms", Path.Combine(data, "ffoms.json"),
+                     "--esnsi", Path.Combine(data, "esnsi.json"),
+                     "--rosstat", Path.Combine(data, "rosstat.json"),
+                     "--esklp", Path.Combine(data, "esklp.json"),
                  })
             start.ArgumentList.Add(argument);
 
@@ -50,6 +53,9 @@ public sealed class ExternalHostsProcess : IDisposable
         ["SytadexNsi:NsiRosminzdrav:Token"] = "test-key",
         ["SytadexNsi:NsiFfoms:Url"] = $"{Address}/ffoms/",
         ["SytadexNsi:NsiFfoms:PortalUrl"] = $"{Address}/ffoms-portal/",
+        ["SytadexNsi:NsiEsnsi:Url"] = $"{Address}/esnsi/",
+        ["SytadexNsi:NsiRosstat:Url"] = $"{Address}/rosstat/",
+        ["SytadexNsi:NsiEsklp:Url"] = $"{Address}/esklp/",
     };
 
     public void Dispose()

@@ -109,18 +109,18 @@ public class RegistryLoadTests(ExternalHostsProcess hosts) : IClassFixture<Exter
         return factory;
     }
 
-    private static Task<object?> Versions(NsiProgramFactory factory, string code) => factory.ScalarAsync(
+    internal static Task<object?> Versions(NsiProgramFactory factory, string code) => factory.ScalarAsync(
         "select string_agg(major || '.' || minor, ',') from nsi_service.refbook_version join nsi_service.refbook using (refbook_id) where code = $1", code);
 
-    private static StringContent Body(string json) => new(json, Encoding.UTF8, "application/json");
+    internal static StringContent Body(string json) => new(json, Encoding.UTF8, "application/json");
 
-    private static async Task<JsonNode> GetAsync(HttpClient client, string uri) =>
+    internal static async Task<JsonNode> GetAsync(HttpClient client, string uri) =>
         JsonNode.Parse(await client.GetStringAsync(uri))!;
 
-    private static string Loaded(JsonNode page, string items = "items") =>
+    internal static string Loaded(JsonNode page, string items = "items") =>
         string.Join(",", page[items]!.AsArray().Select(x => x!["isLoaded"]!.ToString().ToLowerInvariant()));
 
-    private static async Task PostSettingAsync(HttpClient client, string code, string setting) =>
+    internal static async Task PostSettingAsync(HttpClient client, string code, string setting) =>
         (await client.PostAsync($"refbook/{code}/setting", Body(setting))).EnsureSuccessStatusCode();
 
     private static async Task<QueueTaskStateEnum> QueueDownloadAsync(HttpClient client, string uri, string version)
@@ -131,7 +131,7 @@ public class RegistryLoadTests(ExternalHostsProcess hosts) : IClassFixture<Exter
     }
 
     /// <summary>Waits for the queue task to end and gives its state.</summary>
-    private static async Task<QueueTaskStateEnum> FinishedAsync(HttpClient client, Guid guid) =>
+    internal static async Task<QueueTaskStateEnum> FinishedAsync(HttpClient client, Guid guid) =>
         (QueueTaskStateEnum)await UntilAsync(async () =>
         {
             var state = (QueueTaskStateEnum)(int)(await GetAsync(client, $"queueTask/view?guid={guid}&pageNumber=1&pageSize=1"))["items"]![0]!["state"]!;
@@ -139,7 +139,7 @@ public class RegistryLoadTests(ExternalHostsProcess hosts) : IClassFixture<Exter
         });
 
     /// <summary>Polls until the probe gives a value, for at most 60 s.</summary>
-    private static async Task<object> UntilAsync(Func<Task<object?>> probe)
+    internal static async Task<object> UntilAsync(Func<Task<object?>> probe)
     {
         for (var i = 0; i < 120; i++)
         {

@@ -97,11 +97,13 @@ namespace Sytadex.Nsi.Application.Service.Esklp
             // lands directly on the element's text node, so reader.Value is the element's content.
             // Formatting whitespace between tags would otherwise be read as that value.
             var reader = XmlReader.Create(outTempFilePath, new XmlReaderSettings { IgnoreComments = true, IgnoreWhitespace = true, Async = true });
-            var sb = new StringBuilder();
             // A single counter is shared by every recursion level. Ids are therefore unique across
             // the whole document and are known before any insert, so child rows can reference
             // their parent's id without reading it back from the database.
             var esklpIdCounter = new EsklpIdCounter();
+            // The tables are created before parsing, which inserts the rows group by group. The date
+            // comes from the counter, set when parsing began.
+            await CreateVersionTablesAsync(esklpRefbookVersionDownloadRequest.Version, esklpIdCounter.CreateDate!.Value.Date, cancellationToken);
             // End tags are skipped so that a closing group_list is never taken as the start of a
             // new list.
             while (reader.Read() && !cancellationToken.IsCancellationRequested)
@@ -119,18 +121,6 @@ namespace Sytadex.Nsi.Application.Service.Esklp
             // Also covers the case where the parsing loop stopped early because of cancellation.
             // The throw prevents the commit below, so the rows already inserted are rolled back.
             cancellationToken.ThrowIfCancellationRequested();
-            try
-            {
-                // The date comes from the counter, set when parsing began.
-                await CreateVersionTablesAsync(esklpRefbookVersionDownloadRequest.Version, esklpIdCounter.CreateDate!.Value.Date, cancellationToken);
-#pragma warning disable EF1002
-                await _context.Database.ExecuteSqlRawAsync(sb.ToString(), cancellationToken);
-#pragma warning restore EF1002
-            }
-            catch (Exception e)
-            {
-                throw;
-            }
             // Only after this point are the new tables, rows and version records visible to other
             // connections.
             transaction.Commit();
