@@ -25,6 +25,12 @@ public sealed class NsiPeer : IAsyncDisposable
 
     public HttpClient Client { get; }
 
+    static NsiPeer()
+    {
+        // As NsiProgramFactory does: Npgsql reads the switch once, on first use, which may come from a peer.
+        AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+    }
+
     private NsiPeer(IDictionary<string, string> settings, IDictionary<string, string>? environment)
     {
         ExecuteOnServer($"create database \"{DatabaseName}\"");
