@@ -29,7 +29,7 @@ public class RefbookCatalogueTests
         Assert.False(await LoadedRefbook.TableExistsAsync(factory, $"{oid}__1.1"));
 
         // Выпуск версии 1.1 справочника МИС с сохранением таблицы версии 1.0.
-        await factory.ScalarAsync("insert into nsi.unit(code, name, full_name, print_name, measurement) values ('796', 'шт', 'штука', 'шт', 'count')");
+        await factory.ScalarAsync("insert into nsi.unit(code, name, full_name, print_name, measurement) values ('796', 'штука', 'штука', 'шт', 'count')");
         await factory.ScalarAsync("insert into nsi_service.refbook_version_meta(refbook_version_id, type, value) select refbook_version_id, 'note', 'заметка'::bytea from nsi_service.refbook_version v join nsi_service.refbook r using (refbook_id) where r.code = 'unit'");
         var response = await client.PostAsJsonAsync("refbook/unit/queueRelease", new { isSavePreviousVersion = true });
         Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
