@@ -1,6 +1,8 @@
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
+using Quartz;
 using Sytadex.Nsi.Api;
 
 namespace Sytadex.Nsi.Tests.Infrastructure;
@@ -20,6 +22,12 @@ public class NsiProgramFactory : WebApplicationFactory<Program>
     /// <summary>Settings given to the program on top of appsettings.json.</summary>
     public Dictionary<string, string?> Settings { get; } = new();
 
+    static NsiProgramFactory()
+    {
+        // As NsiApplicationInit does; Npgsql reads the switch once, on first use, which here comes before the program starts.
+        AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+    }
+
     public NsiProgramFactory()
     {
         ExecuteOnServer($"create database \"{DatabaseName}\"");
@@ -29,6 +37,8 @@ public class NsiProgramFactory : WebApplicationFactory<Program>
     {
         builder.UseSetting("SytadexNsi:ConnectionString", ConnectionString);
         builder.UseSetting("SytadexNsi:MigrationConnectionString", ConnectionString);
+        // Quartz keeps its schedulers by name for the whole process: each program gets its own.
+        builder.ConfigureServices(services => services.Configure<QuartzOptions>(options => options.SchedulerName = DatabaseName));
         foreach (var (key, value) in Settings)
             builder.UseSetting(key, value);
     }
