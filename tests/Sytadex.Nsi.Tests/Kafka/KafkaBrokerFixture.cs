@@ -73,7 +73,7 @@ public class KafkaBrokerFixture : IDisposable
         return message.Headers.TryGetLastBytes(name, out var value) ? Encoding.ASCII.GetString(value) : null;
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         _process.Kill();
         _process.WaitForExit();
