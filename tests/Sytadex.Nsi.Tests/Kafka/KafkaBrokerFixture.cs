@@ -44,9 +44,20 @@ public class KafkaBrokerFixture : IDisposable
         settings["SytadexNsi:Kafka:QueueBufferingMaxMessages"] = "10000";
     }
 
-    /// <summary>Reads a topic from its start until <paramref name="count"/> messages came (and any more within a second) or 20 s passed.</summary>
+    /// <summary>Creates a topic on the stand-in (which creates a topic a producer asks about).</summary>
+    public void CreateTopic(string topic)
+    {
+        using var admin = new AdminClientBuilder(new AdminClientConfig { BootstrapServers = BootstrapServers }).Build();
+        admin.GetMetadata(topic, TimeSpan.FromSeconds(10));
+    }
+
+    /// <summary>
+    /// Reads a topic from its start until <paramref name="count"/> messages came (and any more within a second) or 20 s
+    /// passed; the topic is created first if the program has not yet sent to it.
+    /// </summary>
     public List<Message<Ignore, string>> Read(string topic, int count)
     {
+        CreateTopic(topic);
         using var consumer = new ConsumerBuilder<Ignore, string>(new ConsumerConfig
         {
             BootstrapServers = BootstrapServers,
