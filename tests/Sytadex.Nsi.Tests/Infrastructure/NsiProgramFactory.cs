@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
 using Quartz;
@@ -38,7 +39,7 @@ public class NsiProgramFactory : WebApplicationFactory<Program>
         builder.UseSetting("SytadexNsi:ConnectionString", ConnectionString);
         builder.UseSetting("SytadexNsi:MigrationConnectionString", ConnectionString);
         // Quartz keeps its schedulers by name for the whole process: each program gets its own.
-        builder.ConfigureServices(services => services.Configure<QuartzOptions>(options => options.SchedulerName = DatabaseName));
+        builder.ConfigureTestServices(services => services.Configure<QuartzOptions>(options => options["quartz.scheduler.instanceName"] = DatabaseName));
         foreach (var (key, value) in Settings)
             builder.UseSetting(key, value);
     }
