@@ -43,19 +43,19 @@ public class KafkaConsumerTests : IClassFixture<KafkaBrokerFixture>
         await peer.ScalarAsync("call nsi_service.prc_mis_refbook_minor_up('trn', 1)");
         await local.ScalarAsync(
             "insert into nsi_service.protocol(name, ts_last_change, data) values ('trn изменён', now(), $1::jsonb)",
-            """{"Name": "trn изменён", "RunEvents": [{"!t": "MisRefbookEntityChangeProtocolRunEvent", "MisRefbookCode": "trn", "Disabled": false}], "Acts": [{"!t": "ScriptProtocolAct", "Script": "insert into nsi.unit(code, name) values ('trn', 'изменён')"}]}""");
+            """{"Name": "trn изменён", "RunEvents": [{"!t": "MisRefbookEntityChangeProtocolRunEvent", "MisRefbookCode": "trn", "Disabled": false}], "Acts": [{"!t": "ScriptProtocolAct", "Script": "insert into nsi.lf(code, name) values ('trn', 'изменён')"}]}""");
 
         var response = await peerClient.PostAsJsonAsync("/kafkaEvent/queuePublishRefbook", new { refbookCode = "trn", type = KafkaEventPublishRefbookTypeEnum.FullExport });
         Assert.Equal("CompleteState", (await QueueTaskWait.EndAsync(peer, await response.Content.ReadFromJsonAsync<Guid>())).State);
 
         var until = DateTime.UtcNow.AddSeconds(30);
-        while (DateTime.UtcNow < until && 0L.Equals(await local.ScalarAsync("select count(*) from nsi.unit where code = 'trn'")))
+        while (DateTime.UtcNow < until && 0L.Equals(await local.ScalarAsync("select count(*) from nsi.lf where code = 'trn'")))
             await Task.Delay(300);
         Assert.Equal(
             $"a Аспирин {trnGuid} 107;b Бромгексин 107",
             await local.ScalarAsync("select string_agg(concat_ws(' ', t.code, t.name, case when t.code = 'a' then t.trn_guid::text end, r.code), ';' order by t.code) from nsi.trn t left join nsi.recipe_form r using (recipe_form_id)"));
         Assert.Equal("1.1", await local.ScalarAsync("select max(major || '.' || minor) from nsi_service.refbook_version join nsi_service.refbook using (refbook_id) where code = 'trn'"));
-        Assert.Equal(1L, await local.ScalarAsync("select count(*) from nsi.unit where code = 'trn'"));
+        Assert.Equal(1L, await local.ScalarAsync("select count(*) from nsi.lf where code = 'trn'"));
 
         var republished = _broker.Read("nsi.trn.b", 2);
         Assert.Equal(["Insert", "Update"], republished.Select(m => (string?)JsonNode.Parse(m.Value)!["eventType"]).Order());

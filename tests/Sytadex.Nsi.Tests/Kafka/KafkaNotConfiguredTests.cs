@@ -20,7 +20,7 @@ public class KafkaNotConfiguredTests
             Assert.IsType<EmptyKafkaProducer>(scope.ServiceProvider.GetRequiredService<IKafkaProducer>());
             Assert.IsType<EmptyKafkaEventService>(scope.ServiceProvider.GetRequiredService<IKafkaEventService>());
         }
-        var unitId = (int)(await program.ScalarAsync("insert into nsi.unit(code, name) values ('1', 'шт') returning unit_id"))!;
+        var unitId = (int)(await program.ScalarAsync("insert into nsi.unit(code, name, full_name, print_name, measurement) values ('1', 'шт', 'штука', 'шт', 'count') returning unit_id"))!;
 
         var response = await client.PostAsJsonAsync("/kafkaEvent/queuePublishRefbook", new { refbookCode = "unit", type = KafkaEventPublishRefbookTypeEnum.FullExport });
         Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());

@@ -21,7 +21,7 @@ public class KafkaPublishTests : IClassFixture<KafkaProgramFixture>
     public async Task QueuePublishRefbook_publishes_one_event_per_record_with_isLast_then_marks_audit_published()
     {
         var program = _kafka.Program;
-        await program.ScalarAsync("insert into nsi.unit(code, name) values ('1', 'старая'), ('2', 'новая')");
+        await program.ScalarAsync("insert into nsi.unit(code, name, full_name, print_name, measurement) values ('1', 'старая', 'старая', 'ст', 'count'), ('2', 'новая', 'новая', 'нв', 'count')");
         await program.ScalarAsync("update nsi_service.audit_log set is_published = true where table_name = 'unit' and table_pk = 1");
 
         // Only new: the one record with an unpublished change, to nsi.<code><Suffix>; then nothing is left (204).
