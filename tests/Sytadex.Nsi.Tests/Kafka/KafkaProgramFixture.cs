@@ -17,6 +17,9 @@ public class KafkaProgramFixture : KafkaBrokerFixture
     public KafkaProgramFixture()
     {
         AddProducerSettings(Program.Settings, Suffix);
+        // The peer whose packages it imports (no consumer of it).
+        Program.Settings["SytadexNsi:NsiSytadex:DataSources:0:Name"] = "peer";
+        Program.Settings["SytadexNsi:NsiSytadex:DataSources:0:Suffix"] = "peer";
         Client = Program.CreateClient();
     }
 
