@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Text;
+using System.Text.Json.Nodes;
 using Confluent.Kafka;
 
 namespace Sytadex.Nsi.Tests.Kafka;
@@ -53,7 +54,8 @@ public class KafkaBrokerFixture : IDisposable
 
     /// <summary>
     /// Reads a topic from its start until <paramref name="count"/> messages came (and any more within a second) or 20 s
-    /// passed; the topic is created first if the program has not yet sent to it.
+    /// passed; the topic is created first if the program has not yet sent to it. The stand-in gives a topic several
+    /// partitions and messages without a key are spread over them, so they are returned in the order of their eventDateTime.
     /// </summary>
     public List<Message<Ignore, string>> Read(string topic, int count)
     {
@@ -76,7 +78,7 @@ public class KafkaBrokerFixture : IDisposable
         for (var more = consumer.Consume(TimeSpan.FromSeconds(1)); more != null; more = consumer.Consume(TimeSpan.FromSeconds(1)))
             messages.Add(more.Message);
         consumer.Close();
-        return messages;
+        return messages.OrderBy(m => JsonNode.Parse(m.Value)!["eventDateTime"]!.GetValue<DateTimeOffset>()).ToList();
     }
 
     public static string? Header(Message<Ignore, string> message, string name)
