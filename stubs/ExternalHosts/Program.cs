@@ -7,6 +7,7 @@ using ExternalHosts;
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var app = builder.Build();
+KeycloakHost.Map(app);
 
 if (app.Configuration["frnsi"] is { } frnsiFile)
     FrnsiHost.Map(app, frnsiFile);

@@ -1,6 +1,4 @@
 using System.Net;
-using System.Net.Http.Headers;
-using System.Text;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Sytadex.Nsi.Api.Model;
@@ -18,10 +16,6 @@ public class StartupTests
 
         Assert.Equal("Healthy", await client.GetStringAsync("/health"));
         Assert.Equal(HttpStatusCode.OK, (await client.GetAsync("/swagger/public/swagger.json")).StatusCode);
-        Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync("/swagger/service/swagger.json")).StatusCode);
-        var login = new HttpRequestMessage(HttpMethod.Get, "/swagger/service/swagger.json");
-        login.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("nsi:nsi")));
-        Assert.Equal(HttpStatusCode.OK, (await client.SendAsync(login)).StatusCode);
 
         await factory.ScalarAsync("insert into nsi.unit(code, name, full_name, print_name, measurement) values ('796', 'шт', 'штука', 'шт', 'count')");
         var units = await client.GetStringAsync("/unit/view?pageNumber=1&pageSize=10");
