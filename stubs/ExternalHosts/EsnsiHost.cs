@@ -1,3 +1,4 @@
+// Часть стенда внешних реестров ExternalHosts (см. Program.cs): не настоящий реестр.
 using System.Collections.Concurrent;
 using System.Text.Json.Nodes;
 using static ExternalHosts.HostData;

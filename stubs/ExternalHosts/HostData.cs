@@ -1,3 +1,4 @@
+// Часть стенда внешних реестров ExternalHosts (см. Program.cs): не настоящий реестр.
 using System.IO.Compression;
 using System.Text;
 using System.Text.Encodings.Web;

@@ -1,3 +1,4 @@
+// Часть стенда внешних реестров ExternalHosts (см. Program.cs): не настоящий реестр.
 using System.Buffers.Text;
 using System.Security.Cryptography;
 using System.Text;

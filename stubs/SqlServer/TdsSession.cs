@@ -1,3 +1,4 @@
+// Part of the SQL Server stand-in (see Program.cs): not a real SQL Server.
 using System.Buffers.Binary;
 using System.Net.Sockets;
 using System.Text;
