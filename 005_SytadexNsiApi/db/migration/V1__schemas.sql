@@ -6,5 +6,6 @@ begin
     if not exists (select from pg_roles where rolname = 'r_nsi_owner') then
         create role r_nsi_owner;
     end if;
+exception when duplicate_object or unique_violation then null;
 end
 $$;

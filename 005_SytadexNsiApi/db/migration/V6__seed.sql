@@ -91,4 +91,5 @@ order by rv.refbook_version_id, c.ordinal_position;
 
 insert into nsi_service.bid_state(code, name)
 values ('SendToHandle', 'Отправлена на обработку'),
-       ('Handled', 'Обработана');
+       ('Handled', 'Обработана'),
+       ('Rejected', 'Отклонена');

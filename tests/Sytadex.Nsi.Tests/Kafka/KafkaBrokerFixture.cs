@@ -33,16 +33,14 @@ public class KafkaBrokerFixture : IDisposable
         BootstrapServers = _process.StandardOutput.ReadLine()!;
     }
 
-    /// <summary>Settings of the program's producer pointed at the stand-in.</summary>
+    /// <summary>Settings of the program's producer pointed at the stand-in, the set the README names.</summary>
     public void AddProducerSettings(Dictionary<string, string?> settings, string suffix)
     {
         settings["SytadexNsi:Kafka:BootstrapServers"] = BootstrapServers;
         settings["SytadexNsi:Kafka:ApplicationId"] = "nsi-test";
         settings["SytadexNsi:Kafka:Suffix"] = suffix;
-        settings["SytadexNsi:Kafka:LingerMs"] = "5";
         settings["SytadexNsi:Kafka:BatchSize"] = "100000";
         settings["SytadexNsi:Kafka:QueueBufferingMaxKbytes"] = "10240";
-        settings["SytadexNsi:Kafka:QueueBufferingMaxMessages"] = "10000";
     }
 
     /// <summary>Creates a topic on the stand-in (which creates a topic a producer asks about).</summary>

@@ -90,32 +90,22 @@ public class KafkaPublishTests : IClassFixture<KafkaProgramFixture>
     public async Task Import_package_with_kafkaPublish_publishes_its_changes()
     {
         // A peer exports its mnn records as a package, which the program imports and publishes.
-        var packageDirectory = Path.Combine(Path.GetTempPath(), $"nsi_packages_{Guid.NewGuid():N}");
-        try
-        {
-            await using var peer = new NsiProgramFactory();
-            peer.Settings["SytadexNsi:PackageDirectory"] = packageDirectory;
-            var peerClient = peer.CreateClient();
-            await peer.ScalarAsync("insert into nsi.mnn(code, name) values ('1', 'Парацетамол'), ('2', 'Ибупрофен')");
-            var refbookId = await peer.ScalarAsync("select refbook_id from nsi_service.refbook where code = 'mnn'");
-            var group = await (await peerClient.PostAsJsonAsync("/exportPackageGroup", new { name = "mnn", refbookIds = new[] { refbookId } })).Content.ReadFromJsonAsync<JsonObject>();
-            var response = await peerClient.PostAsJsonAsync("/exportPackage/generate", new { exportPackageGroupId = (int)group!["id"]!, refbookCodes = new[] { "mnn" } });
-            Assert.Equal("CompleteState", (await QueueTaskWait.EndAsync(peer, await response.Content.ReadFromJsonAsync<Guid>())).State);
-            var packages = await peerClient.GetFromJsonAsync<JsonObject>($"/exportPackage/view?exportPackageGroupId={group["id"]}&pageNumber=1&pageSize=10");
-            response = await peerClient.PostAsJsonAsync("/exportPackage/download", new { exportPackageId = (int)packages!["items"]![0]!["id"]! });
-            var zip = await response.Content.ReadAsByteArrayAsync();
+        await using var peer = new NsiProgramFactory();
+        var peerClient = peer.CreateClient();
+        await peer.ScalarAsync("insert into nsi.mnn(code, name) values ('1', 'Парацетамол'), ('2', 'Ибупрофен')");
+        var refbookId = await peer.ScalarAsync("select refbook_id from nsi_service.refbook where code = 'mnn'");
+        var group = await (await peerClient.PostAsJsonAsync("/exportPackageGroup", new { name = "mnn", refbookIds = new[] { refbookId } })).Content.ReadFromJsonAsync<JsonObject>();
+        var response = await peerClient.PostAsJsonAsync("/exportPackage/generate", new { exportPackageGroupId = (int)group!["id"]!, refbookCodes = new[] { "mnn" } });
+        Assert.Equal("CompleteState", (await QueueTaskWait.EndAsync(peer, await response.Content.ReadFromJsonAsync<Guid>())).State);
+        var packages = await peerClient.GetFromJsonAsync<JsonObject>($"/exportPackage/view?exportPackageGroupId={group["id"]}&pageNumber=1&pageSize=10");
+        response = await peerClient.PostAsJsonAsync("/exportPackage/download", new { exportPackageId = (int)packages!["items"]![0]!["id"]! });
+        var zip = await response.Content.ReadAsByteArrayAsync();
 
-            using var form = new MultipartFormDataContent { { new ByteArrayContent(zip), "File", "mnn_1.zip" }, { new StringContent("0"), "ChunkIndex" } };
-            (await _kafka.Client.PostAsync("/importPackage/chunkDownload", form)).EnsureSuccessStatusCode();
-            response = await _kafka.Client.PostAsJsonAsync("/importPackage/queueDownload", new { kafkaPublish = true, fileName = "mnn_1.zip" });
-            var end = await QueueTaskWait.EndAsync(_kafka.Program, await response.Content.ReadFromJsonAsync<Guid>());
-            Assert.True(end.State == "CompleteState", end.Result);
-        }
-        finally
-        {
-            if (Directory.Exists(packageDirectory))
-                Directory.Delete(packageDirectory, true);
-        }
+        using var form = new MultipartFormDataContent { { new ByteArrayContent(zip), "File", "mnn_1.zip" }, { new StringContent("0"), "ChunkIndex" } };
+        (await _kafka.Client.PostAsync("/importPackage/chunkDownload", form)).EnsureSuccessStatusCode();
+        response = await _kafka.Client.PostAsJsonAsync("/importPackage/queueDownload", new { kafkaPublish = true, fileName = "mnn_1.zip" });
+        var end = await QueueTaskWait.EndAsync(_kafka.Program, await response.Content.ReadFromJsonAsync<Guid>());
+        Assert.True(end.State == "CompleteState", end.Result);
 
         var messages = _kafka.Read("nsi.mnn" + KafkaProgramFixture.Suffix, 2);
         Assert.Equal(["Insert:Ибупрофен", "Insert:Парацетамол"], messages.Select(m => JsonNode.Parse(m.Value)!).Select(e => $"{e["eventType"]}:{e["eventData"]!["name"]}").Order());

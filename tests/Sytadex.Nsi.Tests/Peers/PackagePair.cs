@@ -1,19 +1,7 @@
 namespace Sytadex.Nsi.Tests.Peers;
 
-/// <summary>A peer pair whose peer writes its export packages into a folder of its own, removed afterwards.</summary>
+/// <summary>A peer pair whose peer writes its export packages where appsettings.json puts them, "packages" in its working directory.</summary>
 public class PackagePair : PeerPair
 {
-    public string PackageDirectory { get; } = Path.Combine(Path.GetTempPath(), $"nsi_packages_{Guid.NewGuid():N}");
-
-    protected override IDictionary<string, string> PeerSettings => new Dictionary<string, string>
-    {
-        ["SytadexNsi:PackageDirectory"] = PackageDirectory,
-    };
-
-    public override async Task DisposeAsync()
-    {
-        await base.DisposeAsync();
-        if (Directory.Exists(PackageDirectory))
-            Directory.Delete(PackageDirectory, true);
-    }
+    public string PackageDirectory { get; } = Path.Combine(AppContext.BaseDirectory, "packages");
 }

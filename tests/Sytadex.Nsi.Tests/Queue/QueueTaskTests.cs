@@ -1,3 +1,4 @@
+using System.IO.Compression;
 using System.Net.Http.Json;
 using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.SignalR.Client;
@@ -74,5 +75,24 @@ public class QueueTaskTests
 
         await QueueTaskApi.WaitAsync(client, stale, QueueTaskStateEnum.ErrorState);
         Assert.Equal(QueueTaskStateEnum.InProgressState, Assert.Single(await QueueTaskApi.ViewAsync(client, $"guid={recent}")).State);
+    }
+
+    [Fact]
+    public async Task A_package_import_its_own_check_refuses_ends_in_error_with_that_message()
+    {
+        await using var factory = new NsiProgramFactory();
+        factory.Settings["SytadexNsi:NsiSytadex:DataSources:0:Name"] = "peer";
+        var client = factory.CreateClient();
+        using var zip = new MemoryStream();
+        using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+            archive.CreateEntry("readme.txt");
+        var fileName = $"no_xml_{Guid.NewGuid():N}.zip";
+        using var form = new MultipartFormDataContent { { new ByteArrayContent(zip.ToArray()), "File", fileName }, { new StringContent("0"), "ChunkIndex" } };
+        (await client.PostAsync("importPackage/chunkDownload", form)).EnsureSuccessStatusCode();
+
+        var guid = await (await client.PostAsJsonAsync("importPackage/queueDownload", new { fileName })).EnsureSuccessStatusCode().Content.ReadFromJsonAsync<Guid>();
+
+        var failed = await QueueTaskApi.WaitAsync(client, guid, QueueTaskStateEnum.ErrorState);
+        Assert.Equal("В переданном архиве должен быть только один xml файл", failed.ErrorMessage);
     }
 }

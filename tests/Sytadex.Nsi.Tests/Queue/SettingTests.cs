@@ -1,9 +1,9 @@
 using System.Net.Http.Json;
 using System.Text;
+using System.Text.Json.Nodes;
 using Microsoft.Extensions.DependencyInjection;
 using Quartz;
 using Sytadex.Nsi.Dto.QueueTask;
-using Sytadex.Nsi.Dto.Setting;
 using Sytadex.Nsi.Tests.Infrastructure;
 
 namespace Sytadex.Nsi.Tests.Queue;
@@ -21,9 +21,9 @@ public class SettingTests
             $$"""{"!t": "SettingDataAuditLogVacuum", "runCron": "{{cron}}", "retentionDays": 30}""", Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
 
         await SaveAsync("* * * * * ?");
-        // Stored as SettingDataBase, read back as the derived type with its own fields.
-        var setting = (await client.GetFromJsonAsync<SettingDataAuditLogVacuum>("/setting/audit_log_vacuum"))!;
-        Assert.Equal(("* * * * * ?", 30), (setting.RunCron, setting.RetentionDays));
+        // Stored as SettingDataBase, read back as the derived type with its "!t" and own fields.
+        var setting = (await client.GetFromJsonAsync<JsonNode>("/setting/audit_log_vacuum"))!;
+        Assert.Equal(("SettingDataAuditLogVacuum", "* * * * * ?", 30), ((string?)setting["!t"], (string?)setting["runCron"], (int)setting["retentionDays"]!));
         // The job fires every second and queues a vacuum task that the worker completes.
         await QueueTaskApi.WaitAsync(client, "types=AuditLogVacuum&states=CompleteState");
 

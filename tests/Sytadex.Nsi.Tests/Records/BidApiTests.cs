@@ -137,7 +137,6 @@ public class BidApiTests(NsiProgramFactory factory) : IClassFixture<NsiProgramFa
 
     private async Task<Dictionary<string, int>> StatesAsync()
     {
-        await factory.ScalarAsync("insert into nsi_service.bid_state(code, name) select 'Rejected', 'Отклонена' where not exists (select from nsi_service.bid_state where code = 'Rejected')");
         var states = await _client.GetJsonAsync("bidState?pageNumber=1&pageSize=10");
         return states["items"]!.AsArray().ToDictionary(x => (string)x!["code"]!, x => (int)x!["id"]!);
     }

@@ -107,7 +107,9 @@ public class MisRecordApiTests(NsiProgramFactory factory) : IClassFixture<NsiPro
         Assert.Equal("ЧСС", (string?)(await _client.GetJsonAsync($"param/{param}"))["vitalParam"]!["name"]);
 
         var group = await _client.PostIdAsync("paramGroup", new { code = "exam", name = "Осмотр", isDisplayable = true, begin = "1900-01-01", end = "2222-01-01" });
-        await _client.PostIdAsync("paramGroupContent", new { paramId = param, paramGroupId = group, sortOrder = 1 });
+        var content = await _client.PostIdAsync("paramGroupContent", new { paramId = param, paramGroupId = group, sortOrder = 1 });
+        // A table with neither code nor name: its short list answers the id and guid.
+        Assert.Equal(content, (int)(await _client.GetJsonAsync("paramGroupContent/short?pageNumber=1&pageSize=10"))["items"]![0]!["id"]!);
         Assert.Equal(new[] { "Пульс" }, (await _client.GetJsonAsync($"param/view?pageNumber=1&pageSize=10&paramGroupId={group}")).Items());
         Assert.Equal(new[] { "pulse" }, (await _client.GetJsonAsync($"paramGroupContent/view?pageNumber=1&pageSize=10&paramGroupId={group}")).Items("paramCode"));
 

@@ -31,8 +31,9 @@ public class RefbookSettingTests
         Assert.Equal(("0 0 3 * * ?", 2), (stored!["loadCron"]!.GetValue<string>(), stored["limitVersionsToStorage"]!.GetValue<int>()));
         await AssertLoadJobAsync(first, "0 0 3 * * ?");
 
-        external["loadCron"] = "0 30 4 * * ?";
-        (await client.PostAsJsonAsync($"refbook/{Oid}/setting", external)).EnsureSuccessStatusCode();
+        // What GET gives, POST takes back: the answer carries its "!t".
+        stored["loadCron"] = "0 30 4 * * ?";
+        (await client.PostAsJsonAsync($"refbook/{Oid}/setting", stored)).EnsureSuccessStatusCode();
         await AssertLoadJobAsync(first, "0 30 4 * * ?");
         await first.DisposeAsync();
 

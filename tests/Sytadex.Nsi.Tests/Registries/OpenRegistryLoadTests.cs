@@ -68,7 +68,7 @@ public class OpenRegistryLoadTests(ExternalHostsProcess hosts) : IClassFixture<E
                 || ' ' || (select count(*) from nsi."esklp_grls_mnn__1004.20240301") || ' ' || (select count(*) from nsi."esklp_grls_lf__1004.20240301")
                 || ' ' || (select count(*) from nsi."esklp_klp__1004.20240301")
             """));
-        Assert.Equal("Антибиотики J01CA04 250.5 2030-12-31 Амоксициллина тригидрат", await peer.ScalarAsync("""
+        Assert.Equal("Антибиотики {пенициллины} J01CA04 250.5 2030-12-31 Амоксициллина тригидрат", await peer.ScalarAsync("""
             select g.name || ' ' || s.ath_code || ' ' || s.dosage_num || ' ' || s.dt_end || ' ' || max(m.name)
             from nsi."esklp_smnn__1004.20240301" s join nsi."esklp_group__1004.20240301" g using (esklp_group_id)
                 join nsi."esklp_grls_mnn__1004.20240301" m using (esklp_smnn_id)

@@ -34,7 +34,8 @@ public class RefbookSettingController : ControllerBase
 		CancellationToken cancellationToken)
 	{
 		var result = await _refbookSettingService.GetAsync(refbookCode, cancellationToken);
-		return Ok(result);
+		// Returned as the declared base type, so the answer carries its "!t" discriminator.
+		return result;
 	}
 
 	/// <summary>

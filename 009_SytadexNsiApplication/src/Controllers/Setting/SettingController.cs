@@ -28,7 +28,8 @@ public class SettingController : ControllerBase
         CancellationToken cancellationToken)
     {
         var setting = await _settingService.GetSettingByNameAsync(name, cancellationToken);
-        return Ok(setting);
+        // Returned as the declared base type, so the answer carries its "!t" discriminator.
+        return setting;
     }
     
     [HttpPost]

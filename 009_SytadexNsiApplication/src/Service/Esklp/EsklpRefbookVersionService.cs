@@ -1371,7 +1371,7 @@ alter table nsi.""esklp_klp__{version}"" owner to {dataBaseOwner};";
                 // reference SMNN.
                 var sb = new StringBuilder();
                 // Text values pass through EscapeSql, which doubles single quotes, so O'Brien
-                // becomes 'O''Brien'. A null string interpolates as nothing, so a missing text
+                // becomes 'O''Brien', and braces, which the formatting of the SQL text halves. A null string interpolates as nothing, so a missing text
                 // value is stored as '' rather than SQL null.
                 sb.AppendLine($@"
 insert into nsi.""esklp_group__{version}""(esklp_group_id, esklp_group_guid, name, esklp_group_parent_id)
@@ -1502,9 +1502,10 @@ where data->'RunEvents'@>'[{{{{""!t"":""{nameof(RefbookLastVersionSuccessDownloa
         }
 
         /// <summary>
-        /// Экранирование строкового значения для вставки в текст SQL-запроса.
+        /// Экранирование строкового значения для вставки в текст SQL-запроса. Фигурные скобки
+        /// удваиваются, так как ExecuteSqlRawAsync форматирует текст запроса.
         /// </summary>
-        private static string? EscapeSql(string? value) => value?.Replace("'", "''");
+        private static string? EscapeSql(string? value) => value?.Replace("'", "''").Replace("{", "{{").Replace("}", "}}");
 
         /// <summary>
         /// Проверка формата версии справочника ("мажорная.минорная", только цифры).

@@ -171,7 +171,8 @@ from nsi.{misRefbook.Code}");
 
         var scriptItems = new StringBuilder();
 
-        // The short list returns the id, the guid and whichever of name and code the version has.
+        // The short list returns the id, the guid and whichever of name and code the version has,
+        // if any.
         if (new[] { "code", "name" }.All(x => lastMisRefbookVersion.Fields.Any(t => t.Name == x)))
         {
             scriptItems.AppendLine($"select {misRefbook.Code}_id, {misRefbook.Code}_guid, name, code from nsi.{misRefbook.Code}");
@@ -183,6 +184,10 @@ from nsi.{misRefbook.Code}");
         else if (new[] { "name" }.All(x => lastMisRefbookVersion.Fields.Any(t => t.Name == x)))
         {
             scriptItems.AppendLine($"select {misRefbook.Code}_id, {misRefbook.Code}_guid, name from nsi.{misRefbook.Code}");
+        }
+        else
+        {
+            scriptItems.AppendLine($"select {misRefbook.Code}_id, {misRefbook.Code}_guid from nsi.{misRefbook.Code}");
         }
 
         var whereConditions = GetListWhereConditions(queryCollection, lastMisRefbookVersion, cmd);

@@ -304,7 +304,10 @@ public class QueueTaskService : ListService
             {
                 // The save takes no token: the token that caused this cancellation may already be
                 // cancelled, and passing it would abort recording the interrupt. Result is left as
-                // it was.
+                // it was. What the handler left in, or cleared from, the context is dropped, so
+                // only the task row's end state is written.
+                context.ChangeTracker.Clear();
+                context.Attach(handledQueueTask);
                 handledQueueTask.EndDate = DateTime.UtcNow;
                 handledQueueTask.State = QueueTaskStateEnum.InterruptState;
                 await context.SaveChangesAsync();
@@ -314,6 +317,8 @@ public class QueueTaskService : ListService
                 // The message goes both to the log and, serialized as UTF-8 JSON bytes of
                 // QueueTaskBaseErrorResult, into Result, where clients can read it.
                 logger.Error(ex, ex.Message);
+                context.ChangeTracker.Clear();
+                context.Attach(handledQueueTask);
                 handledQueueTask.EndDate = DateTime.UtcNow;
                 handledQueueTask.State = QueueTaskStateEnum.ErrorState;
                 handledQueueTask.Result = JsonSerializer.SerializeToUtf8Bytes(new QueueTaskBaseErrorResult(ex.Message));
