@@ -1371,8 +1371,9 @@ alter table nsi.""esklp_klp__{version}"" owner to {dataBaseOwner};";
                 // reference SMNN.
                 var sb = new StringBuilder();
                 // Text values pass through EscapeSql, which doubles single quotes, so O'Brien
-                // becomes 'O''Brien', and braces, which the formatting of the SQL text halves. A null string interpolates as nothing, so a missing text
-                // value is stored as '' rather than SQL null.
+                // becomes 'O''Brien', and braces, which the formatting of the SQL text halves. A
+                // null string interpolates as nothing, so a missing text value is stored as ''
+                // rather than SQL null.
                 sb.AppendLine($@"
 insert into nsi.""esklp_group__{version}""(esklp_group_id, esklp_group_guid, name, esklp_group_parent_id)
 values ({esklpGroup.Id}, '{esklpGroup.Guid}', '{EscapeSql(esklpGroup.Name)}', {(esklpGroup.EsklpGroupParentId == null ? "null" : esklpGroup.EsklpGroupParentId.ToString())});");
