@@ -17,10 +17,15 @@ namespace DataModels.Sytadex.Event.Model
     public class Event : IValidatableObject
     {
 
+        private class EventTypeEnumConverter : JsonStringEnumConverter
+        {
+            public EventTypeEnumConverter() : base(JsonNamingPolicy.CamelCase, true) { }
+        }
+
         /// <summary>
         /// Gets or Sets EventType
         /// </summary>
-        [JsonConverter(typeof(JsonStringEnumConverter))]
+        [JsonConverter(typeof(EventTypeEnumConverter))]
         public enum EventTypeEnum
         {
             /// <summary>
