@@ -152,7 +152,7 @@ public class AthMisRefbookApi : MisRefbookApi, IMisRefbookApi
                 }
             ).WithTags(path)
             .Accepts(recordSaveType, "application/json")
-            .Produces(201, typeof(SaveResponse))
+            .Produces(200, typeof(SaveResponse))
             .WithOpenApi(o =>
             {
                 o.Summary = $"Добавление записи справочника '{apiTag}'";

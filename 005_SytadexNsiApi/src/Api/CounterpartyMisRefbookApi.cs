@@ -90,7 +90,7 @@ public class CounterpartyMisRefbookApi(RefbookEntity refbook, IMisRefbookApiType
         {
             o.Summary = "Добавление записи справочника 'Контрагенты'";
             return o;
-        }).WithTags(path).Accepts(type, "application/json").Produces<SaveResponse>(StatusCodes.Status201Created).AddEndpointFilter(GetSaveEndpointFilter(type));
+        }).WithTags(path).Accepts(type, "application/json").Produces<SaveResponse>(StatusCodes.Status200OK).AddEndpointFilter(GetSaveEndpointFilter(type));
     }
 
     protected override void MapPut(WebApplication application, string path)

@@ -111,7 +111,7 @@ namespace Sytadex.Nsi.Api.Api
 				return Results.Ok(result);
 			})
 			.WithTags(path)
-			.Produces<Dto.SaveResponse>(StatusCodes.Status201Created)
+			.Produces<Dto.SaveResponse>(StatusCodes.Status200OK)
 			.Accepts(type, "application/json")
 			.WithOpenApi(o =>
 			{

@@ -108,7 +108,7 @@ public MnnMisRefbookApi(RefbookEntity refbook, IMisRefbookApiTypeFactory misRefb
                     var saveResponse = await mnnService.PostAsync(model, cancellationToken);
 
                     return Results.Ok(saveResponse);
-                }).WithTags(path).Accepts(saveDtoType, "application/json").Produces(201, typeof(SaveResponse))
+                }).WithTags(path).Accepts(saveDtoType, "application/json").Produces(200, typeof(SaveResponse))
             .WithOpenApi(o =>
             {
                 o.Summary = "Добавление записи справочника 'Международные непатентованные наименования'";

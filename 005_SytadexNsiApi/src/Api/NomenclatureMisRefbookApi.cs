@@ -98,7 +98,7 @@ public class NomenclatureMisRefbookApi : MisRefbookApi, IMisRefbookApi
                 var result = await nomenclatureService.PostAsync(record, cancellationToken);
                 return Results.Ok(result);
             }).WithTags(path)
-            .Accepts(bodyType, "application/json").Produces<SaveResponse>(StatusCodes.Status201Created)
+            .Accepts(bodyType, "application/json").Produces<SaveResponse>(StatusCodes.Status200OK)
             .WithOpenApi(o =>
             {
                 o.Summary = "Добавление записи справочника 'Номенклатура'";

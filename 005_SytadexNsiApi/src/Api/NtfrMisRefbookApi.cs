@@ -77,7 +77,7 @@ public class NtfrMisRefbookApi(RefbookEntity refbook, IMisRefbookApiTypeFactory 
             NtfrSave recordSave = (NtfrSave)httpRequest.HttpContext.Items["recordSave"];
             var result = await ntfrService.PostAsync(recordSave, cancellationToken);
             return Results.Ok(result);
-        }).WithTags(path).Accepts(recordSaveType, "application/json").Produces(201, typeof(SaveResponse)).WithOpenApi(o =>
+        }).WithTags(path).Accepts(recordSaveType, "application/json").Produces(200, typeof(SaveResponse)).WithOpenApi(o =>
         {
             o.Summary = "Добавление записи справочника 'Классификация товаров аптечного ассортимента (НТФР)'";
             return o;

@@ -123,7 +123,7 @@ public class TrnMisRefbookApi(RefbookEntity refbook, IMisRefbookApiTypeFactory m
             })
             .WithTags(path)
             .Accepts(type, "application/json")
-            .Produces(201, typeof(SaveResponse))
+            .Produces(200, typeof(SaveResponse))
             .WithOpenApi(o =>
             {
                 o.Summary = "Добавление записи справочника 'Торговое наименование'";

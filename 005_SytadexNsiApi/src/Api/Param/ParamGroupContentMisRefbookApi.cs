@@ -69,7 +69,7 @@ public class ParamGroupContentMisRefbookApi(
         application.MapPost($"{path}", Handler)
             .WithTags(path)
             .Accepts(modelType, MediaTypeNames.Application.Json)
-            .Produces<SaveResponse>(StatusCodes.Status201Created)
+            .Produces<SaveResponse>(StatusCodes.Status200OK)
             .WithOpenApi(o =>
             {
                 o.Summary = "Добавление записи справочника 'Содержимое групп показателей здоровья'";

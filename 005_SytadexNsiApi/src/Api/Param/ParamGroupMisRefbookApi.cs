@@ -155,7 +155,7 @@ public class ParamGroupMisRefbookApi(
                 })
             .WithTags(path)
             .Accepts(typeof(ParamGroupSave), "application/json")
-            .Produces<SaveResponse>(201)
+            .Produces<SaveResponse>(200)
             .WithOpenApi(o =>
             {
                 o.Summary = "Добавление записи справочника 'Группы показателей здоровья'";

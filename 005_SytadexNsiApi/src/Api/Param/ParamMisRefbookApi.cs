@@ -153,7 +153,7 @@ public class ParamMisRefbookApi(
                 })
             .WithTags(path)
             .Accepts(typeof(ParamSave), "application/json")
-            .Produces<SaveResponse>(201)
+            .Produces<SaveResponse>(200)
             .WithOpenApi(o =>
             {
                 o.Summary = "Добавление записи справочника 'Показатели здоровья'";

@@ -69,7 +69,7 @@ public class ParamOptionMisRefbookApi(
             return o;
         })
         .Accepts(dtoSaveType, "application/json")
-        .Produces<SaveResponse>(201)
+        .Produces<SaveResponse>(200)
         .AddEndpointFilter(GetSaveEndpointFilter(dtoSaveType));
     }
 

@@ -184,7 +184,7 @@ namespace Sytadex.Nsi.Application.Service.Mis
                 .MapPost($"{path}", PostAsync)
                 .WithTags(path)
                 .Accepts(requestType, "application/json")
-                .Produces(StatusCodes.Status201Created, typeof(SaveResponse))
+                .Produces(StatusCodes.Status200OK, typeof(SaveResponse))
                 .WithOpenApi(PostOpenApi)
                 .AddEndpointFilter(GetSaveEndpointFilter(requestType));
         }
