@@ -66,7 +66,7 @@ public class BidService
 
     public async Task<BidComment> UpdateComment(int id, BidCommentSave bidCommentSave, CancellationToken cancellationToken)
     {
-        BidCommentEntity bidComment = await context.BidCommentEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken: cancellationToken);
+        BidCommentEntity bidComment = await context.BidCommentEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken: cancellationToken) ?? throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
 
         mapper.Map(bidCommentSave, bidComment);
 
@@ -119,15 +119,15 @@ and author_organization_name ilike '%' || @term || '%'";
         // Without sort keys no ORDER BY is added.
         if (request.Sort != null && request.Sort.Any())
         {
-            if (request.Sort.Contains("name"))
+            if (request.Sort.Contains("name") || request.Sort.Contains("name desc"))
             {
                 query += $@"
-order by author_organization_name {(request.Sort.Where(x => x == "name").Contains("desc") ? "desc" : string.Empty)}";
+order by author_organization_name {(request.Sort.Contains("name desc") ? "desc" : string.Empty)}";
             }
             else
             {
                 query += @$"
-order by bid_id";
+order by author_organization_name";
             }
         }
 
