@@ -113,6 +113,10 @@ public class LfService
         // The loaded entity is tracked, so mapping the request onto it marks only the changed
         // fields for saving.
         var lf = await context.LfEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+        if (lf == null)
+        {
+            throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
+        }
 
         mapper.Map(lfSave, lf);
 
@@ -135,7 +139,12 @@ public class LfService
     {
         var lf = await context.LfEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
 
-        context.LfEntities.Remove(lf!);
+        if (lf == null)
+        {
+            throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
+        }
+
+        context.LfEntities.Remove(lf);
         // The row is deleted before the "D" protocols run. They get the id that was passed in,
         // since the entity no longer exists.
         await context.SaveChangesAsync(cancellationToken);
