@@ -93,6 +93,8 @@ public class MnnService
     public async Task<SaveResponse> PutAsync(int id, MnnSave mnnSave, CancellationToken cancellationToken)
     {
         var mnnEntity = await _context.MnnEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+        if (mnnEntity == null)
+            throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
         _mapper.Map(mnnSave, mnnEntity);
         await _context.SaveChangesAsync(cancellationToken);
 
@@ -103,7 +105,7 @@ public class MnnService
 
     public async Task DeleteByIdAsync(int id, CancellationToken cancellationToken)
     {
-        var mnnEntity = await _context.MnnEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+        var mnnEntity = await _context.MnnEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken) ?? throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
         _context.MnnEntities.Remove(mnnEntity);
         await _context.SaveChangesAsync(cancellationToken);
 
