@@ -79,7 +79,7 @@ public class AthService(
 
     public async Task<SaveResponse> PutAsync(int id, AthSave athSave, CancellationToken cancellationToken)
     {
-        AthEntity ath = await context.AthEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+        AthEntity ath = await context.AthEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken) ?? throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
 
         // Compared before mapping, while ath still holds the stored parent id; ParentCode is
         // recomputed only when the parent changes.
@@ -105,7 +105,7 @@ public class AthService(
 
     public async Task DeleteByIdAsync(int id, CancellationToken cancellationToken)
     {
-        AthEntity ath = await context.AthEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+        AthEntity ath = await context.AthEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken) ?? throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
 
         context.AthEntities.Remove(ath);
 

@@ -132,7 +132,7 @@ public class CounterpartyService
 
     public async Task<SaveResponse> PutAsync(int id, CounterpartySave counterpartySave, CancellationToken cancellationToken)
     {
-        var counterparty = await context.CounterpartyEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+        var counterparty = await context.CounterpartyEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken) ?? throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
         mapper.Map(counterpartySave, counterparty);
         counterparty.Id = id;
 
@@ -179,7 +179,7 @@ public class CounterpartyService
 
     public async Task DeleteByIdAsync(int id, CancellationToken cancellationToken)
     {
-        var counterparty = await context.CounterpartyEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+        var counterparty = await context.CounterpartyEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken) ?? throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
         context.CounterpartyEntities.Remove(counterparty);
 
         //Ищем все заявки контрагентов по Id контрагента

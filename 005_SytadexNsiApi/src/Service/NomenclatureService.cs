@@ -434,11 +434,10 @@ namespace Sytadex.Nsi.Api.Service
         /// </summary>
         public async Task<SaveResponse> PutAsync(int id, NomenclatureSave nomenclatureSave, CancellationToken cancellationToken)
         {
-            var nomenclature = await context.NomenclatureEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+            var nomenclature = await context.NomenclatureEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken) ?? throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
 
             // Guid and both owner names are kept across the mapping, so values from the save model
-            // never replace them. An unknown id leaves nomenclature null and throws here, before
-            // anything is saved.
+            // never replace them.
             Guid tempGuid = nomenclature.Guid;
             string tempson = nomenclature.OwnerName;
             string tempOcn = nomenclature.OwnerCountryName;
@@ -496,8 +495,8 @@ namespace Sytadex.Nsi.Api.Service
         /// </summary>
         public async Task DeleteByIdAsync(int id, CancellationToken cancellationToken)
         {
-            // An unknown id makes Remove throw before anything is saved.
-            var nomenclatureEntity = await context.NomenclatureEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+            // An unknown id throws before anything is saved.
+            var nomenclatureEntity = await context.NomenclatureEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken) ?? throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
             context.NomenclatureEntities.Remove(nomenclatureEntity);
 
             // Links from bids are cleared in the same save as the removal. The bids remain and no

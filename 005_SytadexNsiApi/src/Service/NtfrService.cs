@@ -98,9 +98,13 @@ namespace Sytadex.Nsi.Api.Service
         public async Task<SaveResponse> PutAsync(int id, NtfrSave ntfrSave, CancellationToken cancellationToken)
         {
             var ntfr = await _context.NtfrEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+            if (ntfr == null)
+            {
+                throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
+            }
 
             // The parent is looked up only when the parent id changes, so an unchanged parent
-            // keeps its ParentCode. An unknown id leaves ntfr null, and this comparison throws.
+            // keeps its ParentCode.
             if (ntfr.NtfrParentId != ntfrSave.NtfrParentId)
             {
                 if (ntfrSave.NtfrParentId == ntfr.Id)
@@ -124,6 +128,10 @@ namespace Sytadex.Nsi.Api.Service
         public async Task DeleteByIdAsync(int id, CancellationToken cancellationToken)
         {
             var ntfr = await _context.NtfrEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+            if (ntfr == null)
+            {
+                throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
+            }
             _context.NtfrEntities.Remove(ntfr);
             await _context.SaveChangesAsync(cancellationToken);
 
