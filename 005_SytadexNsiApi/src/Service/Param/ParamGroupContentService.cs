@@ -98,6 +98,11 @@ public class ParamGroupContentService(MainNsiDbContext context, IMapper mapper, 
     {
         var paramGroupContent = await context.ParamGroupContentEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
 
+        if(paramGroupContent == null)
+        {
+            throw new InvalidOperationException($"Связь с идентификатором = {id} - не существует");
+        }
+
         // The request is copied onto the tracked entity, so SaveChangesAsync persists it without
         // an explicit Update call.
         mapper.Map(paramGroupContentSave, paramGroupContent);
