@@ -84,7 +84,7 @@ public class ParamOptionService(MainNsiDbContext context, IMapper mapper, MisEnt
 
     public async Task<SaveResponse> PutAsync(int id, ParamOptionSave paramOptionSave, CancellationToken cancellationToken)
     {
-        ParamOptionEntity paramOption = await _context.ParamOptionEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+        ParamOptionEntity paramOption = await _context.ParamOptionEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken) ?? throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
         _mapper.Map(paramOptionSave, paramOption);
         await _context.SaveChangesAsync(cancellationToken);
 
