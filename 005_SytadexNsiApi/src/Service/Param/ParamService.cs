@@ -108,6 +108,10 @@ public class ParamService
   {
     var param = await _context.ParamEntities
       .FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+    if (param == null)
+    {
+      throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
+    }
 
     _mapper.Map(paramSave, param);
 
