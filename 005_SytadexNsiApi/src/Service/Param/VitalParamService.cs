@@ -30,7 +30,7 @@ public class VitalParamService
 
     var vitalParam = _mapper.Map<VitalParam>(paramEntity);
 
-    if (!string.IsNullOrWhiteSpace(vitalParam.DirectoryOid))
+    if (!string.IsNullOrWhiteSpace(vitalParam?.DirectoryOid))
     {
       var sdtSql = @"
                 select sdt.src_doc_type_id, sdt.src_doc_type_guid, sdt.""name""
