@@ -106,6 +106,8 @@ public class TrnService
 	public async Task<SaveResponse> PutAsync(int id, TrnSave trnSave, CancellationToken cancellationToken)
 	{
 		var trn = await _context.TrnEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
+		if (trn == null)
+			throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
 
 		// Maps onto the tracked entity so SaveChanges writes the changes to that row.
 		_mapper.Map(trnSave, trn);
@@ -122,6 +124,8 @@ public class TrnService
 
 		var trn = await _context.TrnEntities.FirstOrDefaultAsync(x => x.Id == id, cancellationToken);
 
+		if (trn == null)
+			throw new InvalidOperationException($"Запись с идентификатором = {id} - не существует");
 		_context.TrnEntities.Remove(trn);
 
 		await _context.SaveChangesAsync(cancellationToken);
