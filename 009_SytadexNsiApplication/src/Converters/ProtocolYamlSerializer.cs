@@ -66,11 +66,12 @@ public class ProtocolYamlSerializer
                 int startQuote = fullString.IndexOf('"');
                 int endQuote = fullString.LastIndexOf('"');
 
-                if (startQuote >= 0 && endQuote > startQuote)
-                {
-                    string content = fullString.Substring(startQuote + 1, endQuote - startQuote - 1);
-                    content = content.Replace("\\n", "\n");
+                string content = startQuote >= 0 && endQuote > startQuote
+                    ? UnescapeDoubleQuoted(fullString.Substring(startQuote + 1, endQuote - startQuote - 1))
+                    : null;
 
+                if (content != null)
+                {
                     result.Add(indentStr + "script: |-");
                     var contentLines = content.Split('\n');
                     foreach (var contentLine in contentLines)
@@ -80,7 +81,7 @@ public class ProtocolYamlSerializer
                 }
                 else
                 {
-                    result.Add(line);
+                    result.Add(fullString);
                 }
             }
             else
@@ -90,6 +91,29 @@ public class ProtocolYamlSerializer
         }
 
         return string.Join('\n', result);
+    }
+
+    private static string UnescapeDoubleQuoted(string s)
+    {
+        var sb = new System.Text.StringBuilder(s.Length);
+        for (int k = 0; k < s.Length; k++)
+        {
+            char c = s[k];
+            if (c == '\\' && k + 1 < s.Length)
+            {
+                switch (s[k + 1])
+                {
+                    case 'n': sb.Append('\n'); k++; continue;
+                    case 't': sb.Append('\t'); k++; continue;
+                    case '"': sb.Append('"'); k++; continue;
+                    case '\\': sb.Append('\\'); k++; continue;
+                }
+                // Other escapes (\r, \a, \u...) have no literal block form: the quoted string is kept.
+                return null;
+            }
+            sb.Append(c);
+        }
+        return sb.ToString();
     }
 
     public Protocol.Protocol Deserialize(string yaml)
