@@ -17,6 +17,11 @@ public class ShortDateTimeOffsetConverter : IYamlTypeConverter
     public object? ReadYaml(IParser parser, Type type, ObjectDeserializer rootDeserializer)
     {
         var scalar = parser.Consume<Scalar>();
+        if (type == typeof(DateTimeOffset?) &&
+            (string.IsNullOrEmpty(scalar.Value) || scalar.Value == "null" || scalar.Value == "~"))
+        {
+            return null;
+        }
         return DateTimeOffset.Parse(scalar.Value);
     }
 
