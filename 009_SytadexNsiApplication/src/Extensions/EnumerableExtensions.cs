@@ -29,16 +29,19 @@ public static class EnumerableExtensions
 
     public static IEnumerable<TSource> SortBy<TSource>(this IEnumerable<TSource> query, string[] sort)
     {
+        IOrderedEnumerable<TSource>? ordered = null;
         foreach (var sortField in sort)
         {
             var sortFields = sortField.Trim().Split(" ");
             // Each entry reads "Field" or "Field asc"; any other second word sorts descending.
-            query = sortFields.Count() == 1 || sortFields[1] == "asc" ?
-                query.OrderBy(ToLambda<TSource>(sortFields[0]).Compile()) :
-                query.OrderByDescending(ToLambda<TSource>(sortFields[0]).Compile());
+            var key = ToLambda<TSource>(sortFields[0]).Compile();
+            var ascending = sortFields.Count() == 1 || sortFields[1] == "asc";
+            ordered = ordered == null
+                ? (ascending ? query.OrderBy(key) : query.OrderByDescending(key))
+                : (ascending ? ordered.ThenBy(key) : ordered.ThenByDescending(key));
         }
 
-        return query;
+        return ordered ?? query;
     }
 
     /// <summary>
