@@ -266,7 +266,7 @@ namespace Sytadex.Nsi.Application.Extensions
                 services.AddHttpClient("NsiRosminzdrav", ctx => { ctx.BaseAddress = new Uri(options.NsiRosminzdrav.Url); })
                     .ConfigurePrimaryHttpMessageHandler(_ => new HttpClientHandler
                     {
-                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => true,
+                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None,
                     });
             }
 
@@ -280,7 +280,7 @@ namespace Sytadex.Nsi.Application.Extensions
                 services.AddHttpClient("NsiFfoms", ctx => { ctx.BaseAddress = new Uri(options.NsiFfoms.Url); })
                     .ConfigurePrimaryHttpMessageHandler(_ => new HttpClientHandler
                     {
-                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => true,
+                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None,
                     });
             }
 
@@ -289,7 +289,7 @@ namespace Sytadex.Nsi.Application.Extensions
                 services.AddHttpClient("PortalNsiFfoms", ctx => { ctx.BaseAddress = new Uri(options.NsiFfoms.PortalUrl); })
                     .ConfigurePrimaryHttpMessageHandler(_ => new HttpClientHandler
                     {
-                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => true,
+                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None,
                     });
             }
 
@@ -302,7 +302,7 @@ namespace Sytadex.Nsi.Application.Extensions
                 services.AddHttpClient("NsiEsnsi", ctx => { ctx.BaseAddress = new Uri(options.NsiEsnsi.Url); })
                     .ConfigurePrimaryHttpMessageHandler(_ => new HttpClientHandler
                     {
-                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => true,
+                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None,
                     });
             }
 
@@ -315,7 +315,7 @@ namespace Sytadex.Nsi.Application.Extensions
                 services.AddHttpClient("NsiRosstat", ctx => { ctx.BaseAddress = new Uri(options.NsiRosstat.Url); })
                     .ConfigurePrimaryHttpMessageHandler(_ => new HttpClientHandler
                     {
-                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => true,
+                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None,
                     });
             }
 
@@ -336,7 +336,7 @@ namespace Sytadex.Nsi.Application.Extensions
                 services.AddHttpClient("NsiEsklp", ctx => { ctx.BaseAddress = new Uri(options.NsiEsklp.Url); })
                     .ConfigurePrimaryHttpMessageHandler(_ => new HttpClientHandler
                     {
-                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => true,
+                        ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None,
                     });
             }
 
