@@ -30,7 +30,7 @@ namespace Sytadex.Nsi.Application.Initializer
         {
             using var scope = _serviceProvider.CreateScope();
             var context = scope.ServiceProvider.GetService<NsiDbContext>();
-            DownloadProtocols(context);
+            await DownloadProtocols(context);
         }
 
         public Task StopAsync(CancellationToken cancellationToken)
@@ -40,7 +40,7 @@ namespace Sytadex.Nsi.Application.Initializer
 
         private async Task DownloadProtocols(NsiDbContext context)
         {
-            foreach (var protocolPath in _protocolInitializerOptions.InitProtocolPaths)
+            foreach (var protocolPath in _protocolInitializerOptions.InitProtocolPaths ?? [])
             {
                 // The path is resolved from the executing assembly's folder, not from the working
                 // directory.
@@ -113,6 +113,7 @@ namespace Sytadex.Nsi.Application.Initializer
                     catch (Exception e)
                     {
                         Serilog.Log.Error("Не удалось загрузить протокол: " + file, e);
+                        context.ChangeTracker.Clear();
                     }
                 }
 
