@@ -203,7 +203,7 @@ namespace Sytadex.Nsi.Application.Jobs
                             PerPage = 100,
                         });
 
-                        var version = filesPage.Items.FirstOrDefault(x => x.Version == refbookVersion);
+                        var version = filesPage.Items.FirstOrDefault(x => x.Version == refbookVersion && !string.IsNullOrWhiteSpace(x.FileId));
                         if (version != null)
                         {
                             fileId = version.FileId;
