@@ -5,6 +5,7 @@ using Microsoft.CodeAnalysis.CSharp;
 
 using System.IO;
 using System.Reflection;
+using System.Runtime.Loader;
 using System.Text;
 
 using MetadataReference = Microsoft.CodeAnalysis.MetadataReference;
@@ -45,10 +46,18 @@ public class CSharpProtocolAct : ProtocolActBase
 
             if (result.Success)
             {
-                var asm = Assembly.Load(File.ReadAllBytes(tempFile));
-                asm.GetType("Sytadex.Nsi.Application.CSharpProtocolAct")
-                    .GetMethod("Execute")
-                    .Invoke(null, [context]);
+                var alc = new AssemblyLoadContext(null, isCollectible: true);
+                try
+                {
+                    var asm = alc.LoadFromStream(new MemoryStream(File.ReadAllBytes(tempFile)));
+                    asm.GetType("Sytadex.Nsi.Application.CSharpProtocolAct")
+                        .GetMethod("Execute")
+                        .Invoke(null, [context]);
+                }
+                finally
+                {
+                    alc.Unload();
+                }
             }
             else
             {
