@@ -93,7 +93,7 @@ public class NewMinorVersionMisRefbookProtocolAct : ProtocolActBase
             .Select(x => x.Name)
             .ToList();
 
-        string[] defaultFields = new string[] { $"{MisRefbookCode}_id", $"{MisRefbookCode}_guid" }
+        string[] defaultFields = new string[] { $"{MisRefbookCode.ToSnakeCase()}_id", $"{MisRefbookCode.ToSnakeCase()}_guid" }
             .Where(x => !Keys.Contains(x))
             .ToArray();
 
