@@ -24,7 +24,7 @@ public class RefbookAliasProtocolAct : ProtocolActBase
                 .FirstOrDefaultAsync(cancellationToken);
             // Refbook types not listed here add no alias, so later scripts keep the raw alias
             // text.
-            switch (refbookVersion.Refbook.RefbookType.Name)
+            switch (refbookVersion?.Refbook.RefbookType.Name)
             {
                 case "mis":
                     context.Alias.Add(Alias, $"nsi.{RefbookCode}");
