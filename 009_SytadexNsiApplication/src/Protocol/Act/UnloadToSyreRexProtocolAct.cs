@@ -219,7 +219,7 @@ create table #{tempTable.Name}
         {
             return "" + (result.GetBoolean(index) ? "1" : "0");
         }
-        return "'" + result.GetString(index).Replace("'", "''") + "'";
+        return "'" + Convert.ToString(result.GetValue(index), System.Globalization.CultureInfo.InvariantCulture).Replace("'", "''") + "'";
     }
 
     public class UnloadToSyreRexTempTableProtocolAct
