@@ -174,15 +174,15 @@ public class ProtocolContext
                             switch (valueItem.Value.Type)
                             {
                                 case "date":
-                                    cmd.Append($" TO_DATE('{d.GetValue<DateTime>().ToString("yyyy.MM.dd")}','YYYY.MM.DD')");
+                                    cmd.Append($" TO_DATE('{ReadDate(d).ToString("yyyy.MM.dd", CultureInfo.InvariantCulture)}','YYYY.MM.DD')");
                                     break;
                                 case "timestamptz":
-                                    cmd.Append($"to_timestamp('{d.GetValue<DateTime>()}','DD.MM.YYYY HH24:MI:SS')");
+                                    cmd.Append($" '{d.GetValue<DateTimeOffset>().ToString("yyyy-MM-dd HH:mm:ss.ffffffzzz", CultureInfo.InvariantCulture)}'::timestamptz");
                                     break;
                                 case "text":
                                 case "uuid":
                                 case "character varying":
-                                    cmd.Append($" '{d.GetValue<string>().Replace("'", "''")}'");
+                                    cmd.Append($" '{(d.GetValueKind() == System.Text.Json.JsonValueKind.String ? d.GetValue<string>() : d.ToString()).Replace("'", "''")}'");
                                     break;
                                 case "decimal":
                                 case "boolean":
@@ -199,6 +199,9 @@ public class ProtocolContext
                                     {
                                         cmd.Append($" '{d.ToString().Replace("'", "''")}'");
                                     }
+                                    break;
+                                default:
+                                    cmd.Append($" '{d.ToString().Replace("'", "''")}'");
                                     break;
                             }
                         }
@@ -221,5 +224,17 @@ public class ProtocolContext
     {
         var folded = new string(name.Select(c => c is >= 'A' and <= 'Z' ? char.ToLowerInvariant(c) : c).ToArray());
         return "\"" + folded.Replace("\"", "\"\"") + "\"";
+    }
+
+    private static DateTime ReadDate(JsonNode node)
+    {
+        if (node.AsValue().TryGetValue<DateTime>(out var date))
+        {
+            return date;
+        }
+
+        return DateTime.ParseExact(node.GetValue<string>(),
+            new[] { "yyyy-MM-dd", "yyyy-MM-ddTHH:mm:ss", "yyyy/MM/dd", "MM/dd/yyyy", "dd/MM/yyyy" },
+            CultureInfo.InvariantCulture, DateTimeStyles.None);
     }
 }
