@@ -1473,7 +1473,7 @@ values ({esklpKlp.Id}, '{esklpKlp.Guid}', {esklpSmnn.Id}, '{EscapeSql(esklpKlp.C
                         .Where(x => x.Refbook.Code == esklpRefbookCode)
                         .OrderByDescending(x => x.Major * 100000L + x.Minor)
                         .FirstOrDefaultAsync();
-                    if (lastRefbookVersion!.Major == major && lastRefbookVersion.Minor == minor)
+                    if (lastRefbookVersion!.Major != major || lastRefbookVersion.Minor != minor)
                     {
                         return;
                     }
