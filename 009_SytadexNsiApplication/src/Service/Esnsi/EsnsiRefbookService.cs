@@ -19,9 +19,9 @@ public class EsnsiRefbookService : ListService
     }
     public async Task DownloadRefbookAsync(EsnsiRefbookDownloadRequest esnsiRefbookDownloadRequest)
     {
-        // The catalogue counts as loaded when an FrnsiRefbooks entry links to a refbook of type
-        // "esnsi" whose code is "es_" plus the requested id, e.g. id 42 gives "es_42".
-        bool existsRefbook = await _context.FrnsiRefbooks.AnyAsync(x => x.Refbook.Code == string.Format("es_{0}", esnsiRefbookDownloadRequest.Id.ToString()) && x.Refbook.RefbookType.Name == "esnsi");
+        // The catalogue counts as loaded when a refbook of type "esnsi" exists
+        // whose code is "es_" plus the requested id, e.g. id 42 gives "es_42".
+        bool existsRefbook = await _context.Refbooks.AnyAsync(x => x.Code == string.Format("es_{0}", esnsiRefbookDownloadRequest.Id.ToString()) && x.RefbookType.Name == "esnsi");
         if (existsRefbook)
             throw new Exception("Паспорт справочника уже загружен");
 
