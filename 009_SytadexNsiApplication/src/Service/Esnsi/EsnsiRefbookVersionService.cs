@@ -294,12 +294,17 @@ public class EsnsiRefbookVersionService
 
                     var columns = new List<string>();
                     var quotedColumns = new List<string>();
+                    var fieldIndexes = new List<int>();
+                    int headerIndex = -1;
                     foreach (string? column in csv.HeaderRecord!)
                     {
+                        headerIndex++;
                         string sqlCode = column!.ToLower();
+                        if (!descriptionColumns.ContainsKey(ReplaceColumnName(id, sqlCode))) continue;
                         quotedColumns.Add(QuoteColumnName(sqlCode));
                         sqlCode = ReplaceColumnName(id, sqlCode);
                         columns.Add(sqlCode);
+                        fieldIndexes.Add(headerIndex);
                     }
 
                     string insertHeader = $"INSERT INTO \"tmp_{id}__{major}\"({string.Join(",", quotedColumns)}) VALUES ";
@@ -316,10 +321,9 @@ public class EsnsiRefbookVersionService
                         valuesBuilder.Append("(");
                         for (int i = 0; i < columns.Count; i++)
                         {
-                            // The out variable is reset on every column. A CSV header "extid" with
-                            // no matching attribute takes the type of the "id" attribute. Any
-                            // other unknown header keeps the default with a null Type, so it is
-                            // written as text.
+                            // The out variable is reset on every column. CSV headers with no
+                            // matching attribute, such as "extid", are skipped when the header
+                            // is read, so every column here has a known type.
                             if (!descriptionColumns.TryGetValue(columns[i], out var column) && columns[i].ToLower() == "extid")
                             {
                                 column = descriptionColumns["id"];
@@ -329,7 +333,7 @@ public class EsnsiRefbookVersionService
                             // a non-numeric value fails the whole batch.
                             if (column.Type == "integer")
                             {
-                                string value = csv.GetField(i);
+                                string value = csv.GetField(fieldIndexes[i]);
                                 if (string.IsNullOrWhiteSpace(value)) valuesBuilder.Append("null");
                                 else valuesBuilder.Append($"'{value.Replace("'", "''")}'::integer");
                             }
@@ -339,7 +343,7 @@ public class EsnsiRefbookVersionService
                                 // because EF Core runs raw SQL through a format pass; that pass
                                 // turns "{{" back into "{". Without it, a brace in the data breaks
                                 // the statement.
-                                string value = csv.GetField(i).Replace("'", "''").Replace("{", "{{").Replace("}", "}}");
+                                string value = csv.GetField(fieldIndexes[i]).Replace("'", "''").Replace("{", "{{").Replace("}", "}}");
                                 valuesBuilder.Append($"'{value}'");
                             }
 
