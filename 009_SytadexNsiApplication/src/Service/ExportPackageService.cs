@@ -110,7 +110,7 @@ select
 	count(*) as count,
 	right(tmp.actions, 1) as action
 from (
-	select table_pk, string_agg(action, ', ') as actions
+	select table_pk, string_agg(action, ', ' order by audit_log_id) as actions
 	from nsi_service.audit_log al 
 	where al.table_name = {QuoteLiteral(misRefbook.Code)} 
 		and ts_change >= to_timestamp('{previousPackage.CreateDate.ToString("dd.MM.yyyy HH:mm:ss zzz")}','DD.MM.YYYY HH24:MI:SS ZZZ')::timestamptz
@@ -311,7 +311,7 @@ from (
 			when action = 'D' then (json(original_data)->>{QuoteLiteral(misRefbook.Code + "_guid")})::uuid
 			else (json(new_data)->>{QuoteLiteral(misRefbook.Code + "_guid")})::uuid
 		end as table_pk_guid,
-		string_agg(action, ', ') as actions
+		string_agg(action, ', ' order by audit_log_id) as actions
 	from nsi_service.audit_log al 
 	where al.table_name = {QuoteLiteral(misRefbook.Code)} 
 		and ts_change >= to_timestamp('{previousPackage.CreateDate.ToString("dd.MM.yyyy HH:mm:ss zzz")}','DD.MM.YYYY HH24:MI:SS ZZZ')::timestamptz
