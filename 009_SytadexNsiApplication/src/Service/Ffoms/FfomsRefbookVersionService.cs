@@ -110,7 +110,7 @@ public class FfomsRefbookVersionService : ListService
             {
                 var refbookVersionField = new RefbookVersionFieldEntity
                 {
-                    Name = ReplaceColumnName(field["Name"].GetValue<string>()).ToLower(),
+                    Name = field["Name"].GetValue<string>().ToLower(),
                     DataType = GetFieldType(field),
                     Description = field["Description"].GetValue<string>()
                 };
