@@ -80,7 +80,18 @@ namespace Sytadex.Nsi.Application.Service
         {
             if (File.Exists(fileName))
             {
-                File.Delete(fileName);
+                try
+                {
+                    File.Delete(fileName);
+                }
+                catch (IOException)
+                {
+                    return;
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    return;
+                }
             }
             // The entry is dropped even when no file existed on disk.
             filePaths.TryRemove(fileName, out var removedTime);
