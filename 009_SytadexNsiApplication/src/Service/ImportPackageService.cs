@@ -598,12 +598,17 @@ BEGIN
         FETCH NEXT FROM entry_cursor INTO entry_record;
         EXIT WHEN NOT FOUND;
       
+        WITH rows AS (
         insert into nsi.{refbookCode}({string.Join(",", fieldsWithoutForeignAndNotId.Select(x => x.Value.Name))}, {string.Join(",", fields.Select(x => x.Value.Name))})
         values(
             {string.Join(",", fieldsWithoutForeignAndNotId.Select((x, i) => $"entry_record.{x.Value.Name}"))}
             ,
             {string.Join(",", fields.Select(x => $"(select {refbookCode}_id from nsi.{refbookCode} where {refbookCode}_guid = entry_record.{x.Value.Name.Replace("_id", "_guid")})"))}
-        );
+        )
+        returning {refbookCode}_id
+        )
+        insert into tmp_{refbookCode}_id({refbookCode}_id, action)
+        select {refbookCode}_id, 'I' from rows;
     END LOOP;
     -- Close cursor
     CLOSE entry_cursor;
@@ -611,6 +616,22 @@ END;
 $$;
 ";
                                     await ExecuteSqlRawAsync($@"{scriptWithNestedSet}");
+
+                                    await ExecuteSqlRawAsync($@"
+insert into nsi_service.audit_log(schema_name, table_name, table_pk, user_name, ts_change, action, version, original_data, new_data, is_published)
+select 
+	'nsi',
+	'{refbookCode}',
+	{refbookCode}.{refbookCode}_id,
+	'',
+    current_timestamp,
+	tmp_{refbookCode}_id.action,
+	'{lastRefbookVerson.Major}.{lastRefbookVerson.Minor + 1}',
+	null,
+	to_json({refbookCode}.*),
+	false
+from tmp_{refbookCode}_id
+	join nsi.{refbookCode} on tmp_{refbookCode}_id.{refbookCode}_id = {refbookCode}.{refbookCode}_id;");
                                 }
                                 
                                 await ExecuteSqlRawAsync($@"alter table nsi.{refbookCode} enable trigger trg${refbookCode}$a$ins$upd$del;");
@@ -624,6 +645,7 @@ $$;
                         break;
                 }
             }
+            cancellationToken.ThrowIfCancellationRequested();
             importPackage.LoadDate = DateTimeOffset.Now;
             await _context.ImportPackages.AddAsync(importPackage);
             await _context.SaveChangesAsync();
