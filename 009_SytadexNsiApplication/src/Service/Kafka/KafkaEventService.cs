@@ -116,7 +116,7 @@ select
 from (
 	WITH RECURSIVE tree AS (
 	  SELECT
-	    ARRAY[]::BIGINT[] AS sortable,
+	    ARRAY[{script.tempTableName}.{kafkaEventPublishRefbookRequest.RefbookCode}_id::BIGINT] AS sortable,
 	    {script.tempTableName}.*
 	  FROM {script.tempTableName}
 	  WHERE {parentField.Name} IS NULL
@@ -124,7 +124,7 @@ from (
 	  UNION ALL
 	
 	  SELECT
-	    tree.sortable,
+	    tree.sortable || {script.tempTableName}.{kafkaEventPublishRefbookRequest.RefbookCode}_id::BIGINT,
 	    {script.tempTableName}.*
 	  FROM {script.tempTableName}, tree
 	  WHERE {script.tempTableName}.{parentField.Name} = tree.{kafkaEventPublishRefbookRequest.RefbookCode}_id
