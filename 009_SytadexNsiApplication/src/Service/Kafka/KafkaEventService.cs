@@ -172,6 +172,7 @@ from (
                 }
 
                 producer.Flush(cancellationToken);
+                (_kafkaProducer as KafkaProducer)?.ThrowIfDeliveryFailed();
             }
 
             if (string.IsNullOrWhiteSpace(kafkaEventPublishRefbookRequest.RefbookVersion))

@@ -12,6 +12,8 @@ public class KafkaProducer : IKafkaProducer
 {
 	private readonly ProducerConfig _producerConfig;
 
+	private Error? _deliveryError;
+
 	public  IKafkaEventFactoryService KafkaEventFactoryService { get; }
 
 	public string Suffix { get; set; } = string.Empty;
@@ -72,6 +74,20 @@ public class KafkaProducer : IKafkaProducer
 		// Flush blocks until queued messages are delivered or have failed, or until the token is
 		// cancelled.
 		producer.Flush(cancellationToken);
+		this.ThrowIfDeliveryFailed();
+	}
+
+	/// <summary>
+	/// Бросает исключение, если брокер не принял сообщение, отправленное после последнего GetProducer.
+	/// Вызывать после Flush.
+	/// </summary>
+	public void ThrowIfDeliveryFailed()
+	{
+		var error = Interlocked.Exchange(ref _deliveryError, null);
+		if (error != null)
+		{
+			throw new KafkaException(error);
+		}
 	}
 
 	/// <summary>
@@ -80,6 +96,7 @@ public class KafkaProducer : IKafkaProducer
 	/// <returns></returns>
 	public IProducer<string, string> GetProducer()
 	{
+		_deliveryError = null;
 		return new ProducerBuilder<string, string>(_producerConfig).Build();
 	}
 
@@ -118,11 +135,13 @@ public class KafkaProducer : IKafkaProducer
 			Headers = storedHeaders
 		}, deliveryReport =>
 		{
-			// Broker delivery failures arrive here after Produce returns and are only written to
-			// the console.
+			// Broker delivery failures arrive here after Produce returns, on the producer's poll
+			// thread, where an exception would not reach the caller. The first failure is kept
+			// and thrown by ThrowIfDeliveryFailed after Flush.
 			if (deliveryReport.Error.Code != ErrorCode.NoError)
 			{
 				Console.WriteLine($"Failed to deliver message: {deliveryReport.Error.Reason}");
+				Interlocked.CompareExchange(ref _deliveryError, deliveryReport.Error, null);
 			}
 		});;
 	}
