@@ -26,7 +26,7 @@ public sealed class QueueTaskHostedService : BackgroundService
         for (int i = 0; i < _executorsCount; i++)
         {
             // Each executor keeps looping until the host token is cancelled.
-            var executor = new Task(async () =>
+            var executor = new Task<Task>(async () =>
                 {
                     while (!cancellationToken.IsCancellationRequested)
                     {
@@ -51,7 +51,7 @@ public sealed class QueueTaskHostedService : BackgroundService
                         }
                     }
                 }, cancellationToken);
-            _executors[i] = executor;
+            _executors[i] = executor.Unwrap();
             executor.Start() ;
         }
         return Task.CompletedTask;
@@ -59,11 +59,11 @@ public sealed class QueueTaskHostedService : BackgroundService
     
     public override async Task StopAsync(CancellationToken cancellationToken)
     {
+        await base.StopAsync(cancellationToken);
+
         if (_executors != null)
         {
-            await Task.WhenAll(_executors).ConfigureAwait(false);
+            await Task.WhenAny(Task.WhenAll(_executors), Task.Delay(Timeout.Infinite, cancellationToken)).ConfigureAwait(false);
         }
-                
-        await base.StopAsync(cancellationToken);
     }
 }
