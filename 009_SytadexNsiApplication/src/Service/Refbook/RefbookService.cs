@@ -1,4 +1,5 @@
 using AutoMapper;
+using Sytadex.Mis.Core.Common.Exceptions;
 using Sytadex.Nsi.DAL;
 using Sytadex.Nsi.Domain.Entities;
 using Sytadex.Nsi.Dto;
@@ -56,6 +57,10 @@ public class RefbookService(IMapper mapper, NsiDbContext context, QueueTaskServi
                 .Include(x => x.Versions)
                 .ThenInclude(x => x.RefbookVersionMetas)
                 .FirstOrDefaultAsync(x => x.Code == refbookCode, cancellationToken);
+            if (refbook is null)
+            {
+                throw new DomainException($"Справочник '{refbookCode}' не найден", 404);
+            }
             foreach (var version in refbook.Versions)
             {
                 _context.RefbookVersionFields.RemoveRange(version.Fields);
@@ -105,6 +110,10 @@ public class RefbookService(IMapper mapper, NsiDbContext context, QueueTaskServi
                         && x.Refbook.RefbookType.Name == "mis")
             .OrderByDescending(x => x.Major * 100000L + x.Minor)
             .FirstOrDefaultAsync(cancellationToken);
+        if (lastRefbookVersion is null)
+        {
+            throw new DomainException($"Версия справочника '{refbookCode}' не найдена", 404);
+        }
 
         // The previous version is saved before IncreaseMinor sets its PublishDate.
         if (refbookReleaseRequest.IsSavePreviousVersion)
