@@ -341,6 +341,8 @@ namespace Sytadex.Nsi.Application.Service.Refbook
                 var entry = archive.CreateEntry(fileName);
                 using var entryStream = entry.Open();
 
+                refbookVersion.Fields = await _context.RefbookVersionFields.Where(x => x.RefbookVersionId == refbookVersion.Id).ToListAsync(cancellationToken);
+
                 // With no table for this version, the file still has its format's empty shape: []
                 // for JSON, a header of field names for CSV, and an empty entries element for XML.
                 await WriteEmptyDataAsync(entryStream, refbookVersion.Fields, refbookVersionDataDownloadFullRequest.Type, cancellationToken);
