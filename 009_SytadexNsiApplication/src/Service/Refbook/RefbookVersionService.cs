@@ -60,6 +60,10 @@ public class RefbookVersionService : ListService
     public async Task<Dto.Mis.Refbook.RefbookVersion?> GetByIdAsync(string refbookCode, int refbookVersionId, CancellationToken cancellationToken)
     {
         var item = await _context.RefbookVersions.Include(x => x.Fields).Include(x => x.RefbookVersionMetas).FirstOrDefaultAsync(x => x.Id == refbookVersionId, cancellationToken);
+        if (item == null)
+        {
+            return null;
+        }
         return new Dto.Mis.Refbook.RefbookVersion
         {
             Id = item.Id,
@@ -93,7 +97,7 @@ public class RefbookVersionService : ListService
                 .Include(x => x.Refbook).ThenInclude(x => x.RefbookType)
                 .Include(x => x.Fields)
                 .Include(x => x.RefbookVersionMetas)
-                .FirstOrDefaultAsync(x => x.Id == refbookVersionId, cancellationToken);
+                .FirstOrDefaultAsync(x => x.Id == refbookVersionId && x.Refbook.Code == refbookCode, cancellationToken);
 
             string[] unallowableOperationRefbookTypes = ["esklp.egisz.rosminzdrav.ru"];
 
