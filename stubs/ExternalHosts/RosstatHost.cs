@@ -18,6 +18,8 @@ public static class RosstatHost
     {
         var refbooks = Refbooks(file);
         var host = app.MapGroup("/rosstat");
+        // Файлы CSV отдаются в Windows-1251 без BOM: эту кодировку программа и берёт, не найдя BOM.
+        var windows1251 = CodePagesEncodingProvider.Instance.GetEncoding(1251)!;
 
         JsonNode? Find(string code) => refbooks.FirstOrDefault(x => Text(x, "code") == code);
 
@@ -41,11 +43,11 @@ public static class RosstatHost
                 return Results.NotFound();
             var fields = refbook["fields"]!.AsArray();
             if (name == StructureFile(refbook))
-                return Results.Text(Csv(["field", "english", "russian", "format"],
-                    new JsonArray(fields.Select(x => (JsonNode)new JsonArray(Text(x, "field"), Text(x, "english"), Text(x, "russian"), Text(x, "format"))).ToArray()), ','),
-                    "text/csv", Encoding.UTF8);
+                return Results.Bytes(windows1251.GetBytes(Csv(["field", "english", "russian", "format"],
+                    new JsonArray(fields.Select(x => (JsonNode)new JsonArray(Text(x, "field"), Text(x, "english"), Text(x, "russian"), Text(x, "format"))).ToArray()), ',')),
+                    "text/csv");
             return name == DataFile(refbook)
-                ? Results.Text(Csv(null, refbook["rows"]!.AsArray()), "text/csv", Encoding.UTF8)
+                ? Results.Bytes(windows1251.GetBytes(Csv(null, refbook["rows"]!.AsArray())), "text/csv")
                 : Results.NotFound();
         });
     }

@@ -171,7 +171,7 @@ public class RosstatRefbookVersionService(
 			var encoding = DetectEncoding(filePath);
 
 			// загружаем структуру
-			using (var streamReader = new StreamReader(filePath))
+			using (var streamReader = new StreamReader(filePath, encoding))
 			{
 				using var csv = GetCsvStructureReader(streamReader, refbookCode, encoding);
 				csv.Read();
@@ -359,7 +359,7 @@ public class RosstatRefbookVersionService(
 		}
 
 		var encoding = DetectEncoding(filePath);
-		using (var streamReader = new StreamReader(filePath))
+		using (var streamReader = new StreamReader(filePath, encoding))
 		{
 			using var csv = GetCsvDataReader(streamReader, refbookCode, encoding);
 
