@@ -241,6 +241,8 @@ values");
                 return $"{recordsReader.GetInt16(i)}";
             case "uuid":
                 return $"'{recordsReader.GetGuid(i)}'";
+            case "bytea":
+                return $"decode('{Convert.ToHexString((byte[])recordsReader.GetValue(i))}', 'hex')";
             default:
                 throw new DomainException($"Не удалось определить тип поля", 400);
         }
