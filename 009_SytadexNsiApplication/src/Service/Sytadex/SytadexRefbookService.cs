@@ -67,8 +67,12 @@ public class SytadexRefbookService:
         httpClient.BaseAddress = new Uri(dataSource.NsiApiUrl);
         var response = await httpClient.SendAsync(httpRequestMessage);
         var pageRefbooks = await response.Content.ReadFromJsonAsync<PageList<RefbookView>>();
-        // If the portal returns no items, this is null and the next use of it throws.
+        // If the portal returns no items, this is null.
         var loadingRefbook = pageRefbooks.Items.FirstOrDefault();
+        if (loadingRefbook == null)
+        {
+            throw new DomainException($"Справочник '{sytadexRefbookDownloadRequest.Code}' не найден в источнике данных '{sytadexRefbookDownloadRequest.DataSourceName}'");
+        }
 
         // When no type named "sytadex" exists, the refbook is saved with a null RefbookType.
         var refbookType = await _context.RefbookTypes.FirstOrDefaultAsync(x => x.Name == "sytadex");
@@ -246,6 +250,7 @@ public class SytadexRefbookService:
 
                 var json = JsonSerializer.Serialize(new ExportPackageDownloadRequest() { ExportPackageId = exportPackageId });
                 var response = await httpClient.PostAsync("exportPackage/download", new StringContent(json, Encoding.UTF8, "application/json"));
+                response.EnsureSuccessStatusCode();
 
                 // The package is stored as "<source>_<id>.zip", for example "p1_42.zip". The
                 // import step reads the returned path.
