@@ -187,8 +187,8 @@ public class SytadexRefbookVersionService : ListService
 
 				await _context.SaveChangesAsync(cancellationToken);
 
-				await CreateTableAsync(refbookCode, prepareRefbookCode, sytadexRefbookVersionDownloadRequest.Version, refbookVersionEntity.Fields, cancellationToken);
-				await LoadDataAsync(httpClient, refbookCode, prepareRefbookCode, sytadexRefbookVersionDownloadRequest.Version, refbookVersionEntity.Fields, cancellationToken);
+				await CreateTableAsync(refbookCode, prepareRefbookCode, $"{major}.{minor}", refbookVersionEntity.Fields, cancellationToken);
+				await LoadDataAsync(httpClient, refbookCode, prepareRefbookCode, $"{major}.{minor}", refbookVersionEntity.Fields, cancellationToken);
 
 				await RefbookVersionService.RemoveOldVersions(_context, refbook, refbookVersionEntity.Id, cancellationToken);
 					
@@ -290,14 +290,14 @@ public class SytadexRefbookVersionService : ListService
 		
 		s.AppendLine(GetUpdateScript(dataSource.Suffix, 
 			sytadexRefbookCode, 
-			sytadexRefbookVersionUnloadToMisRequest.Version, 
+			$"{major}.{minor}", 
 			misRefbookCode,
 			lastRefbookVersion.Fields,
 			data));
 		
 		s.AppendLine(GetAddScript(dataSource.Suffix, 
 			sytadexRefbookCode, 
-			sytadexRefbookVersionUnloadToMisRequest.Version, 
+			$"{major}.{minor}", 
 			misRefbookCode,
 			lastRefbookVersion.Fields,
 			data));
@@ -306,14 +306,14 @@ public class SytadexRefbookVersionService : ListService
 		{
 			s.AppendLine(GetSetSelfReferenceScript(dataSource.Suffix, 
 				sytadexRefbookCode, 
-				sytadexRefbookVersionUnloadToMisRequest.Version, 
+				$"{major}.{minor}", 
 				misRefbookCode,
 				lastRefbookVersion.Fields,
 				data));
 		}
 		
 		s.AppendLine(GetCloseScript(sytadexRefbookCode,
-			sytadexRefbookVersionUnloadToMisRequest.Version,
+			$"{major}.{minor}",
 			misRefbookCode));
 		
 		await _context.Database.ExecuteSqlRawAsync(s.ToString());
@@ -526,7 +526,7 @@ alter table nsi.""{refbookCode}__{version}"" owner to {owner};";
 						(x.Key == "end" && column == "dtend") ||
 						(column == x.Key.Replace("_", "").ToLower()));
 					
-					fieldValuesDictionary.Add(pair.Key, pair.Value != null ? pair.Value : null);
+					fieldValuesDictionary.Add(pair.Key ?? column, pair.Value != null ? pair.Value : null);
 				}
 
 				var rowFieldValues = new List<string>();
