@@ -27,6 +27,7 @@ public class RefbookCatalogueTests
         Assert.Equal(0L, await factory.ScalarAsync("select count(*) from nsi_service.refbook where code = $1", oid));
         Assert.False(await LoadedRefbook.TableExistsAsync(factory, $"{oid}__1.0"));
         Assert.False(await LoadedRefbook.TableExistsAsync(factory, $"{oid}__1.1"));
+        Assert.Equal(HttpStatusCode.NotFound, (await client.DeleteAsync($"refbook/{oid}")).StatusCode);
 
         // Выпуск версии 1.1 справочника МИС с сохранением таблицы версии 1.0.
         await factory.ScalarAsync("insert into nsi.unit(code, name, full_name, print_name, measurement) values ('796', 'штука', 'штука', 'шт', 'count')");

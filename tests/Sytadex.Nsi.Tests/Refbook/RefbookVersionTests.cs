@@ -10,7 +10,7 @@ public class RefbookVersionTests
     private const string Oid = "1.2.643.5.1.13.13.11.1005";
 
     [Fact]
-    public async Task Versions_are_listed_read_with_their_fields_and_deleted_unless_refused()
+    public async Task Versions_are_listed_read_with_their_fields_and_deleted_under_their_own_refbook_unless_refused()
     {
         await using var factory = new NsiProgramFactory();
         var client = factory.CreateClient();
@@ -43,6 +43,9 @@ public class RefbookVersionTests
         await AssertRefusedAsync(client, $"refbook/esklp_klp/version/{esklpIds[4]}", "Нельзя удалить справочник типа");
         var unitVersionId = (int)(await factory.ScalarAsync("select refbook_version_id from nsi_service.refbook_version v join nsi_service.refbook r using (refbook_id) where r.code = 'unit'"))!;
         await AssertRefusedAsync(client, $"refbook/unit/version/{unitVersionId}", "Нельзя удалить текущую версию '1.0'");
+        // Версия справочника unit под кодом другого справочника не удаляется, и таблица версии 1.0 того справочника остаётся.
+        Assert.False((await client.DeleteAsync($"refbook/{Oid}/version/{unitVersionId}")).IsSuccessStatusCode);
+        Assert.Equal(1L, await factory.ScalarAsync("select count(*) from nsi_service.refbook_version where refbook_version_id = $1", unitVersionId));
 
         Assert.Equal(HttpStatusCode.OK, (await client.DeleteAsync($"refbook/{Oid}/version/{ids[1]}")).StatusCode);
         Assert.False(await LoadedRefbook.TableExistsAsync(factory, $"{Oid}__1.1"));
