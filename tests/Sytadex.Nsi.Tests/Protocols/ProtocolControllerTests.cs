@@ -22,13 +22,14 @@ public class ProtocolControllerTests
 
         Assert.Contains("Первый", await client.GetStringAsync("/protocol/short?term=перв&pageNumber=1&pageSize=10"));
         Assert.Contains("Первый", await client.GetStringAsync("/protocol/view?pageNumber=1&pageSize=10"));
+        // The trailing space makes the YAML writer double-quote the script.
         var put = await client.PutAsJsonAsync($"/protocol/{id}", JsonNode.Parse("""
-            {"name": "Второй", "acts": [{"!t": "ScriptProtocolAct", "name": "скрипт", "script": "select 1;\nselect 2;"}]}
+            {"name": "Второй", "acts": [{"!t": "ScriptProtocolAct", "name": "скрипт", "script": "select 1 as \"Код\";\n\tselect replace('a\\b', '\\', '/'); "}]}
             """));
         Assert.Equal(HttpStatusCode.OK, put.StatusCode);
         var protocol = (await client.GetFromJsonAsync<JsonNode>($"/protocol/{id}"))!;
         Assert.Equal("Второй", (string)protocol["name"]!);
-        Assert.Equal("select 1;\nselect 2;", (string)protocol["acts"]![0]!["script"]!);
+        Assert.Equal("select 1 as \"Код\";\n\tselect replace('a\\b', '\\', '/'); ", (string)protocol["acts"]![0]!["script"]!);
 
         var download = await client.GetAsync($"/protocol/{id}/download");
         Assert.Equal("application/x-yaml", download.Content.Headers.ContentType!.MediaType);
@@ -37,7 +38,7 @@ public class ProtocolControllerTests
         Assert.Equal(1L, await factory.ScalarAsync("select count(*) from nsi_service.protocol"));
         protocol = (await client.GetFromJsonAsync<JsonNode>($"/protocol/{id}"))!;
         Assert.Equal("Третий", (string)protocol["name"]!);
-        Assert.Equal("select 1;\nselect 2;", (string)protocol["acts"]![0]!["script"]!);
+        Assert.Equal("select 1 as \"Код\";\n\tselect replace('a\\b', '\\', '/'); ", (string)protocol["acts"]![0]!["script"]!);
 
         var guid = Guid.NewGuid();
         await UploadAsync(client, "json.txt", $$"""

@@ -5,13 +5,15 @@ namespace Sytadex.Nsi.Tests.Protocols;
 public class ProtocolInitializerTests
 {
     [Fact]
-    public async Task Protocols_are_imported_at_start_and_newer_files_replace_older_rows()
+    public async Task Protocols_are_imported_at_start_past_a_broken_file_and_newer_files_replace_older_rows()
     {
         var folder = $"init_{Guid.NewGuid():N}";
         var root = Path.Combine(AppContext.BaseDirectory, "protocol", folder);
         Guid first = Guid.NewGuid(), second = Guid.NewGuid(), third = Guid.NewGuid();
         Write(Path.Combine(root, "a.yaml"), Yaml(first, "старый", "2024-01-01"));
         Write(Path.Combine(root, "sub", "b.json"), Json(second, "второй", "2024-01-01"));
+        // Parsed, but refused on save: PostgreSQL text holds no NUL.
+        Write(Path.Combine(root, "broken.json"), Json(Guid.NewGuid(), "битый\\u0000", "2024-01-01"));
         try
         {
             await using var factory = new NsiProgramFactory();

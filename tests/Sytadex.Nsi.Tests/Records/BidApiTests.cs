@@ -98,6 +98,9 @@ public class BidApiTests(NsiProgramFactory factory) : IClassFixture<NsiProgramFa
 
         Assert.Contains("63", (await _client.GetJsonAsync("bid/regionCodes")).AsArray().Select(x => (string?)x));
         Assert.Equal(new[] { "Клиника Самара" }, (await _client.GetJsonAsync("bid/organizations?pageNumber=1&pageSize=10&term=самар"))["items"]!.AsArray().Select(x => (string?)x));
+        await _client.PostIdAsync("counterpartyBid", new { name = "ИП Сидоров", bid = Bid(states["SendToHandle"], "63", "Клиника Тольятти") });
+        Assert.Equal(new[] { "Клиника Тольятти", "Клиника Самара" }, (await _client.GetJsonAsync("bid/organizations?pageNumber=1&pageSize=10&term=клиника&sort=name desc"))["items"]!.AsArray().Select(x => (string?)x));
+        Assert.Equal(2, (await _client.GetJsonAsync("bid/organizations?pageNumber=1&pageSize=10&term=клиника&sort=id"))["items"]!.AsArray().Count);
         Assert.Equal(new[] { "Handled" }, (await _client.GetJsonAsync("bidState?pageNumber=1&pageSize=10&term=обработана")).Items("code"));
     }
 

@@ -49,6 +49,15 @@ public class MisRecordApiTests(NsiProgramFactory factory) : IClassFixture<NsiPro
         Assert.Equal(new[] { "Вторая" }, (await _client.GetJsonAsync($"{path}/view?pageNumber=1&pageSize=10&term=втор")).Items());
     }
 
+    [Fact]
+    public async Task Changing_a_missing_record_fails_and_writes_nothing()
+    {
+        var put = await _client.PutAsJsonAsync("lf/999999", new { code = "1", name = "Мазь" });
+
+        Assert.False(put.IsSuccessStatusCode);
+        Assert.Empty((await _client.GetJsonAsync("lf/view?pageNumber=1&pageSize=10&term=мазь")).Items());
+    }
+
     [Theory]
     [InlineData("ath", "athParentId", "athParent")]
     [InlineData("ntfr", "ntfrParentId", "ntfrParent")]
