@@ -439,12 +439,12 @@ namespace Sytadex.Nsi.Api.Service
             // Guid and both owner names are kept across the mapping, so values from the save model
             // never replace them.
             Guid tempGuid = nomenclature.Guid;
-            string tempson = nomenclature.OwnerName;
-            string tempOcn = nomenclature.OwnerCountryName;
+            string tempOwnerName = nomenclature.OwnerName;
+            string tempOwnerCountryName = nomenclature.OwnerCountryName;
             mapper.Map(nomenclatureSave, nomenclature);
             nomenclature.Guid = tempGuid;
-            nomenclature.OwnerName = tempson;
-            nomenclature.OwnerCountryName = tempOcn;
+            nomenclature.OwnerName = tempOwnerName;
+            nomenclature.OwnerCountryName = tempOwnerCountryName;
 
             // The bid is marked handled and linked in the same SaveChangesAsync as the update. A
             // missing bid throws before the save.
