@@ -366,7 +366,7 @@ create temp table tmp_{refbookCode}
                                             }
                                         }
                                         stringBuilder.Append("\n(");
-                                        var isFirst = false;
+                                        var hasPreviousField = false;
                                         while (reader.Read())
                                         {
                                             if (reader.NodeType == XmlNodeType.EndElement || op == "D")
@@ -383,13 +383,13 @@ create temp table tmp_{refbookCode}
                                             
                                             if (refbookVersionFields.Any(x => x.Value.Name == fieldName) || attributeForeignKeys.Any(x => x.Name.Replace("_id", string.Empty) + "_guid" == fieldName))
                                             {
-                                                if (isFirst)
+                                                if (hasPreviousField)
                                                 {
                                                     stringBuilder.Append(",");
                                                 }
                                                 else
                                                 {
-                                                    isFirst = op != "D";
+                                                    hasPreviousField = op != "D";
                                                 }
 
                                                 if (string.IsNullOrWhiteSpace(insertToTmpScript))
