@@ -382,7 +382,7 @@ namespace Sytadex.Nsi.Application.Extensions
                     if (!string.IsNullOrWhiteSpace(options.RefbookImportCron))
                     {
                         var refbookImportCronJobKey = new JobKey("RefbookImportCron");
-                        q.AddJob<Jobs.RefbookImpottJob>(opts => opts.WithIdentity(refbookImportCronJobKey).DisallowConcurrentExecution());
+                        q.AddJob<Jobs.RefbookImportJob>(opts => opts.WithIdentity(refbookImportCronJobKey).DisallowConcurrentExecution());
 
                         q.AddTrigger(opts => opts
                             .ForJob(refbookImportCronJobKey)

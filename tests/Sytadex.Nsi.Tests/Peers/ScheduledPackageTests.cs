@@ -17,7 +17,7 @@ public class ScheduledPackagePair : PackagePair
     };
 }
 
-/// <summary>The Quartz jobs RefbookExportJob (on the peer) and RefbookImpottJob (on the local instance).</summary>
+/// <summary>The Quartz jobs RefbookExportJob (on the peer) and RefbookImportJob (on the local instance).</summary>
 public class ScheduledPackageTests(ScheduledPackagePair pair) : IClassFixture<ScheduledPackagePair>
 {
     [Fact]

@@ -3,11 +3,11 @@ using Quartz;
 
 namespace Sytadex.Nsi.Application.Jobs;
 
-public class RefbookImpottJob: IJob
+public class RefbookImportJob: IJob
 {
     private RefbookImportService _refbookImportService;
 
-    public RefbookImpottJob(RefbookImportService refbookImportService)
+    public RefbookImportJob(RefbookImportService refbookImportService)
     {
         _refbookImportService = refbookImportService;
     }
