@@ -5,7 +5,7 @@ using Sytadex.Nsi.Application.Protocol.Parameter;
 using Sytadex.Nsi.Application.Protocol.RunEvent;
 using Sytadex.Nsi.Application.Service.QueueTask;
 using Sytadex.Nsi.Domain.Entities;
-using Sytadex.Nsi.Dto.AudtiLog;
+using Sytadex.Nsi.Dto.AuditLog;
 using Sytadex.Nsi.Dto.ExportPackage;
 using Sytadex.Nsi.Dto.ImportPackage;
 using Sytadex.Nsi.Dto.Mis.Refbook;

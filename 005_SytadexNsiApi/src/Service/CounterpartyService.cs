@@ -7,7 +7,7 @@ using Sytadex.Nsi.Application.Extensions;
 using Sytadex.Nsi.Application.Service.AuditLog;
 using Sytadex.Nsi.Application.Service.Mis;
 using Sytadex.Nsi.Dto;
-using Sytadex.Nsi.Dto.AudtiLog;
+using Sytadex.Nsi.Dto.AuditLog;
 using Microsoft.EntityFrameworkCore;
 
 namespace Sytadex.Nsi.Api.Service;

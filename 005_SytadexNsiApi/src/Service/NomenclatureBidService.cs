@@ -11,7 +11,7 @@ using Sytadex.Nsi.Application.Service.AuditLog;
 using Sytadex.Nsi.Application.Service.Mis;
 using Sytadex.Nsi.DAL;
 using Sytadex.Nsi.Dto;
-using Sytadex.Nsi.Dto.AudtiLog;
+using Sytadex.Nsi.Dto.AuditLog;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;

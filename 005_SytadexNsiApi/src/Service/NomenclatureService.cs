@@ -10,7 +10,7 @@ using Sytadex.Nsi.Application.Extensions;
 using Sytadex.Nsi.Application.Service.AuditLog;
 using Sytadex.Nsi.Application.Service.Mis;
 using Sytadex.Nsi.Dto;
-using Sytadex.Nsi.Dto.AudtiLog;
+using Sytadex.Nsi.Dto.AuditLog;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using System.Text.RegularExpressions;

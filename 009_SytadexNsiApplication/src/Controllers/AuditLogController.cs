@@ -1,6 +1,6 @@
 using Sytadex.Nsi.Application.Service.AuditLog;
 using Sytadex.Nsi.Dto;
-using Sytadex.Nsi.Dto.AudtiLog;
+using Sytadex.Nsi.Dto.AuditLog;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 

@@ -1,6 +1,6 @@
 using Sytadex.Nsi.Application.Service.AuditLog;
 using Sytadex.Nsi.Application.Service.Refbook;
-using Sytadex.Nsi.Dto.AudtiLog;
+using Sytadex.Nsi.Dto.AuditLog;
 using Quartz;
 
 namespace Sytadex.Nsi.Application.Jobs;

@@ -1,6 +1,6 @@
 using System.Net.Http.Json;
 using Sytadex.Nsi.Dto;
-using Sytadex.Nsi.Dto.AudtiLog;
+using Sytadex.Nsi.Dto.AuditLog;
 using Sytadex.Nsi.Dto.QueueTask;
 using Sytadex.Nsi.Tests.Infrastructure;
 

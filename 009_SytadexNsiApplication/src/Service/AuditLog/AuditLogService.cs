@@ -8,7 +8,7 @@ using Sytadex.Nsi.Application.Service.QueueTask;
 using Sytadex.Nsi.DAL;
 using Sytadex.Nsi.Domain.Entities;
 using Sytadex.Nsi.Dto;
-using Sytadex.Nsi.Dto.AudtiLog;
+using Sytadex.Nsi.Dto.AuditLog;
 using Sytadex.Nsi.Dto.KafkaEvent;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;

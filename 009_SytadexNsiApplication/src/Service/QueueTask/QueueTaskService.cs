@@ -5,7 +5,7 @@ using Sytadex.Nsi.Domain.Entities;
 using QueueTaskStateEnum = Sytadex.Nsi.Domain.Entities.QueueTaskStateEnum;
 using QueueTaskTypeEnum = Sytadex.Nsi.Domain.Entities.QueueTaskTypeEnum;
 using Sytadex.Nsi.Dto;
-using Sytadex.Nsi.Dto.AudtiLog;
+using Sytadex.Nsi.Dto.AuditLog;
 using Sytadex.Nsi.Dto.Sytadex;
 using Sytadex.Nsi.Dto.Esklp;
 using Sytadex.Nsi.Dto.Esnsi;

@@ -1,6 +1,6 @@
 using Sytadex.Mis.Core.Dto.Base.Journal;
 
-namespace Sytadex.Nsi.Dto.AudtiLog;
+namespace Sytadex.Nsi.Dto.AuditLog;
 
 /// <summary>
 /// Запрос журнала аудита

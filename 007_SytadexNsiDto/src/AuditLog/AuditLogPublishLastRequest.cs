@@ -1,4 +1,4 @@
-namespace Sytadex.Nsi.Dto.AudtiLog;
+namespace Sytadex.Nsi.Dto.AuditLog;
 
 /// <summary>
 /// Запрос публикации последней записи

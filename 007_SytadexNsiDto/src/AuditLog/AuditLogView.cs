@@ -1,6 +1,6 @@
 using System;
 
-namespace Sytadex.Nsi.Dto.AudtiLog;
+namespace Sytadex.Nsi.Dto.AuditLog;
 
 /// <summary>
 /// Возвращает запись журнала аудита
