@@ -48,10 +48,10 @@ where rt.name = 'mis'"
         var refbooks = lastVersions.ToList().Select(x => x.Refbook).ToList();
         foreach (var refbook in refbooks)
         {
-            var eprm = endpointManager.Create(refbook);
+            var misRefbookApi = endpointManager.Create(refbook);
             // Waits on each refbook in turn, so endpoint registration finishes before this method
             // returns.
-            eprm.InitAsync(application).Wait();
+            misRefbookApi.InitAsync(application).Wait();
         }
 
         return application;

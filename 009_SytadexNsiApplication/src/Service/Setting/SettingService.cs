@@ -52,17 +52,17 @@ public class SettingService(NsiDbContext context, MaintenanceSchedulerService ma
 		if (name == "audit_log_vacuum")
 		{
 			await _maintenanceSchedulerService.RemoveJobAsync(name);
-			if (setting is SettingDataAuditLogVacuum settingDAv && !string.IsNullOrWhiteSpace(settingDAv.RunCron))
+			if (setting is SettingDataAuditLogVacuum auditLogVacuumSetting && !string.IsNullOrWhiteSpace(auditLogVacuumSetting.RunCron))
 			{
-				if (settingDAv.RetentionDays is not null)
+				if (auditLogVacuumSetting.RetentionDays is not null)
 				{
 					await _maintenanceSchedulerService.AddJobAsync(
 					name,
-					settingDAv.RunCron,
+					auditLogVacuumSetting.RunCron,
 					typeof(AuditLogVacuumJob),
 					new JobDataMap(
 						new Dictionary<string, string> {
-							{ "RetentionDays", settingDAv.RetentionDays.ToString() }
+							{ "RetentionDays", auditLogVacuumSetting.RetentionDays.ToString() }
 						}
 						)
 					);

@@ -203,12 +203,12 @@ public class SytadexRefbookService:
     /// </summary>
     public async Task<Guid> QueueExportPackageDownloadAsync(SytadexRefbookExportPackageDownloadRequest sytadexRefbookExportPackageDownloadRequest, CancellationToken cancellationToken = default)
     {
-        var qtc = new QueueTaskSytadexRefbookExportPackageDownloadContext(sytadexRefbookExportPackageDownloadRequest.DataSourceName,
+        var queueTaskContext = new QueueTaskSytadexRefbookExportPackageDownloadContext(sytadexRefbookExportPackageDownloadRequest.DataSourceName,
             sytadexRefbookExportPackageDownloadRequest.ExportPackageId, sytadexRefbookExportPackageDownloadRequest.ValidatePreviousPackage,
             sytadexRefbookExportPackageDownloadRequest.KafkaPublish, sytadexRefbookExportPackageDownloadRequest.ExecuteRelatedProtocols);
 
         // The task is stored before RunAsync is called, so it already exists when the run starts.
-        var queueTask = QueueTaskEntity.New(QueueTaskTypeEnum.SytadexRefbookExportPackageDownload, "Загрузка пакета справочников с портала", qtc);
+        var queueTask = QueueTaskEntity.New(QueueTaskTypeEnum.SytadexRefbookExportPackageDownload, "Загрузка пакета справочников с портала", queueTaskContext);
         await _context.QueueTasks.AddAsync(queueTask, cancellationToken);
         await _context.SaveChangesAsync(cancellationToken);
 
