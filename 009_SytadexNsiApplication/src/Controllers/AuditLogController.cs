@@ -17,9 +17,9 @@ public class AuditLogController : ControllerBase
 {
     private readonly AuditLogService _auditLogService;
     
-    public AuditLogController(AuditLogService auditLogTypeService)
+    public AuditLogController(AuditLogService auditLogService)
     {
-        _auditLogService = auditLogTypeService;
+        _auditLogService = auditLogService;
     }
 
     /// <summary>

@@ -15,11 +15,11 @@ namespace Sytadex.Nsi.Application.Controllers.Sytadex;
 [Authorize]
 public class SytadexRefbookVersionController : ControllerBase
 {
-    private readonly SytadexRefbookVersionService _sytadexVersionRefbookService;
+    private readonly SytadexRefbookVersionService _sytadexRefbookVersionService;
 
-    public SytadexRefbookVersionController(SytadexRefbookVersionService sytadexVersionRefbookService)
+    public SytadexRefbookVersionController(SytadexRefbookVersionService sytadexRefbookVersionService)
     {
-        _sytadexVersionRefbookService = sytadexVersionRefbookService;
+        _sytadexRefbookVersionService = sytadexRefbookVersionService;
     }
 
     /// <summary>
@@ -29,7 +29,7 @@ public class SytadexRefbookVersionController : ControllerBase
     [HttpPost("queueDownload")]
     public async Task<ActionResult> QueueDownloadRefbookVersion(string refbookCode, [FromBody] QueueSytadexRefbookVersionDownloadRequest queueSytadexRefbookVersionDownloadRequest, CancellationToken cancellationToken)
     {
-        var jobId = await _sytadexVersionRefbookService.QueueDownloadRefbookVersionAsync(refbookCode, queueSytadexRefbookVersionDownloadRequest, cancellationToken);
+        var jobId = await _sytadexRefbookVersionService.QueueDownloadRefbookVersionAsync(refbookCode, queueSytadexRefbookVersionDownloadRequest, cancellationToken);
         return Ok(jobId);
     }
 
@@ -39,7 +39,7 @@ public class SytadexRefbookVersionController : ControllerBase
     [HttpPost("queueUnloadToMis")]
     public async Task<ActionResult> QueueUnloadToMis(string refbookCode, [FromBody] QueueSytadexRefbookVersionUnloadToMisRequest queueSytadexRefbookVersionUnloadToMisRequest, CancellationToken cancellationToken)
     {
-        var queueUnloadToMisAsync = await _sytadexVersionRefbookService.QueueUnloadToMisAsync(refbookCode, queueSytadexRefbookVersionUnloadToMisRequest, cancellationToken);
+        var queueUnloadToMisAsync = await _sytadexRefbookVersionService.QueueUnloadToMisAsync(refbookCode, queueSytadexRefbookVersionUnloadToMisRequest, cancellationToken);
         return Ok(queueUnloadToMisAsync);
     }
 }
