@@ -234,7 +234,7 @@ returning {refbookCode}_id;";
             if (mergedItems.Count() > 0)
             {
                 RemoveOldVersions(sqlConnection, refbookCode, newRefbookVersion);
-                ExecuteRelativeProtocols(sqlConnection, refbookCode, mergedItems);
+                ExecuteRelatedProtocols(sqlConnection, refbookCode, mergedItems);
                 PublishToKafka(refbookCode, mergedItems);
             }
         }
@@ -253,7 +253,7 @@ returning {refbookCode}_id;";
             }
         }
 
-        private void ExecuteRelativeProtocols(NpgsqlConnection sqlConnection, string refbookCode, IEnumerable<int> mergedItems)
+        private void ExecuteRelatedProtocols(NpgsqlConnection sqlConnection, string refbookCode, IEnumerable<int> mergedItems)
         {
             using (var scope = _serviceProvider.CreateScope())
             using (var context = scope.ServiceProvider.GetService<NsiDbContext>())

@@ -41,5 +41,5 @@ public interface IMisRefbookApiTypeFactory
     /// </summary>
     /// <param name="refbook">Запись справочника.</param>
     /// <returns>Тип.</returns>
-    Type GeSaveModelProduceResponseType(RefbookEntity refbook);
+    Type GetSaveModelProduceResponseType(RefbookEntity refbook);
 }

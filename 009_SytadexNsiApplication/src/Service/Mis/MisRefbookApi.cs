@@ -178,7 +178,7 @@ namespace Sytadex.Nsi.Application.Service.Mis
         {
             // One save-model type serves both the documented request body and the save filter. The
             // same holds for MapPut.
-            var requestType = _misRefbookApiTypeFactory.GeSaveModelProduceResponseType(_refbook);
+            var requestType = _misRefbookApiTypeFactory.GetSaveModelProduceResponseType(_refbook);
             
             application
                 .MapPost($"{path}", PostAsync)
@@ -218,7 +218,7 @@ namespace Sytadex.Nsi.Application.Service.Mis
 
         protected virtual void MapPut(WebApplication application, string path)
         {
-            var requestType = _misRefbookApiTypeFactory.GeSaveModelProduceResponseType(_refbook);
+            var requestType = _misRefbookApiTypeFactory.GetSaveModelProduceResponseType(_refbook);
 
             application
                 .MapPut($"{path}/{{id:int}}", PutAsync)

@@ -184,7 +184,7 @@ public class MisRefbookApiTypeFactory : IMisRefbookApiTypeFactory
         return type;
     }
 
-    public Type GeSaveModelProduceResponseType(RefbookEntity refbook)
+    public Type GetSaveModelProduceResponseType(RefbookEntity refbook)
     {
         if (this.cacheRefbookTypes.TryGetValue($"{refbook.Code.ToPascalCase()}Save", out Type returnType))
         {
