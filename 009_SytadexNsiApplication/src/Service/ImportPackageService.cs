@@ -222,13 +222,13 @@ public class ImportPackageService : ListService
                                 
                                 var sourceFederalRefbook = reader.GetAttribute("sourceFederalRefbook")?.Replace("'", "''");
                                 
-                                var lastRefbookVerson = await _context.RefbookVersions
+                                var lastRefbookVersion = await _context.RefbookVersions
                                     .Where(x => x.Refbook.Code == refbookCode && x.Major > 0)
                                     .OrderByDescending(x => x.Major * 100000L + x.Minor)
                                     .FirstOrDefaultAsync();
                                 
                                 await ExecuteSqlRawAsync(
-                                    $"call nsi_service.prc_mis_refbook_minor_up('{refbookCode}', {lastRefbookVerson.Minor + 1});");
+                                    $"call nsi_service.prc_mis_refbook_minor_up('{refbookCode}', {lastRefbookVersion.Minor + 1});");
 
                                 var typeRefbookSource = "Справочник источник";
                                 if (await ExecuteSqlRawAsync(
@@ -239,7 +239,7 @@ from nsi_service.refbook_version rv
 	join nsi_service.refbook_version_meta rvm on rvm.refbook_version_id = rv.refbook_version_id 
 where r.code = '{refbookCode}'
     and source_tab.type = '{typeRefbookSource}'
-	and major = {lastRefbookVerson.Major} and minor = {lastRefbookVerson.Minor + 1}
+	and major = {lastRefbookVersion.Major} and minor = {lastRefbookVersion.Minor + 1}
 	and source_tab.refbook_version_meta_id  = rvm.refbook_version_meta_id;") == 0)
                                 {
                                     await ExecuteSqlRawAsync($@"insert into nsi_service.refbook_version_meta(refbook_version_id, type, value)
@@ -249,7 +249,7 @@ values (
 		from nsi_service.refbook_version rv
 			join nsi_service.refbook r on rv.refbook_id = r.refbook_id 
 		where r.code = '{refbookCode}'
-			and major = {lastRefbookVerson.Major} and minor = {lastRefbookVerson.Minor + 1}
+			and major = {lastRefbookVersion.Major} and minor = {lastRefbookVersion.Minor + 1}
 	),
 	'{typeRefbookSource}',
 	'{refbookCode}_{dataSourceOption.Suffix}__{major}.{minor}'
@@ -266,7 +266,7 @@ from nsi_service.refbook_version rv
 	join nsi_service.refbook_version_meta rvm on rvm.refbook_version_id = rv.refbook_version_id 
 where r.code = '{refbookCode}'
     and source_tab.type = '{typeRefbookSource}'
-	and major = {lastRefbookVerson.Major} and minor = {lastRefbookVerson.Minor + 1}
+	and major = {lastRefbookVersion.Major} and minor = {lastRefbookVersion.Minor + 1}
 	and source_tab.refbook_version_meta_id  = rvm.refbook_version_meta_id;") == 0)
                                     {
                                         await ExecuteSqlRawAsync($@"insert into nsi_service.refbook_version_meta(refbook_version_id, type, value)
@@ -276,7 +276,7 @@ values (
 		from nsi_service.refbook_version rv
 			join nsi_service.refbook r on rv.refbook_id = r.refbook_id 
 		where r.code = '{refbookCode}'
-			and major = {lastRefbookVerson.Major} and minor = {lastRefbookVerson.Minor + 1}
+			and major = {lastRefbookVersion.Major} and minor = {lastRefbookVersion.Minor + 1}
 	),
 	'{typeRefbookSource}',
 	'{sourceFederalRefbook}'
@@ -285,7 +285,7 @@ values (
                                 } 
                                 
                                 var refbookVersionFields = (await _context.RefbookVersionFields
-                                    .Where(x => x.RefbookVersionId == lastRefbookVerson.Id)
+                                    .Where(x => x.RefbookVersionId == lastRefbookVersion.Id)
                                     .ToListAsync())
                                     .ToDictionary(x => x.Name, x => x);
                                 
@@ -537,7 +537,7 @@ select
 	'',
     current_timestamp,
 	tmp_{refbookCode}_id.action,
-	'{lastRefbookVerson.Major}.{lastRefbookVerson.Minor + 1}',
+	'{lastRefbookVersion.Major}.{lastRefbookVersion.Minor + 1}',
 	null,
 	to_json({refbookCode}.*),
 	false
@@ -626,7 +626,7 @@ select
 	'',
     current_timestamp,
 	tmp_{refbookCode}_id.action,
-	'{lastRefbookVerson.Major}.{lastRefbookVerson.Minor + 1}',
+	'{lastRefbookVersion.Major}.{lastRefbookVersion.Minor + 1}',
 	null,
 	to_json({refbookCode}.*),
 	false
@@ -683,13 +683,13 @@ from tmp_{refbookCode}_id
                 _logger.Information($"Начало выполнения связанных протоколов");
                 foreach (var refbook in refbooksToPublish)
                 {
-                    var lastRefbookVerson = await _context.RefbookVersions
+                    var lastRefbookVersion = await _context.RefbookVersions
                         .Where(x => x.Refbook.Code == refbook)
                         .OrderByDescending(x => x.Major * 100000L + x.Minor)
                         .FirstOrDefaultAsync();
 
                     var refbookVersionFields = (await _context.RefbookVersionFields
-                            .Where(x => x.RefbookVersionId == lastRefbookVerson.Id)
+                            .Where(x => x.RefbookVersionId == lastRefbookVersion.Id)
                             .ToListAsync())
                         .Select(x => new ProtocolValueContextBase.RefbookVersionField()
                         {
@@ -821,7 +821,7 @@ order by ts_change desc, audit_log_id
 limit {chunkRecordSize} offset {(i-1) * chunkRecordSize}")
                     .ToListAsync();
 
-                var lastRefbookVerson = _context.RefbookVersions
+                var lastRefbookVersion = _context.RefbookVersions
                     .Include(x => x.Fields)
                     .Include(x => x.RefbookVersionMetas)
                     .Where(x => x.Refbook.Code == refbookCode)
@@ -829,12 +829,12 @@ limit {chunkRecordSize} offset {(i-1) * chunkRecordSize}")
                     .FirstOrDefault();
                 
                 var kafkaEvents = auditLogs
-                    .Select(x => _kafkaEventFactoryService.CreateByAuditLog(x, lastRefbookVerson));
+                    .Select(x => _kafkaEventFactoryService.CreateByAuditLog(x, lastRefbookVersion));
 
                 using (var producer = _kafkaProducer.GetProducer())
                 {
                     var fieldsForeignKeys = new Dictionary<string, Dictionary<int, Guid>>();
-                    foreach (var field in lastRefbookVerson.Fields.Where(x => !string.IsNullOrWhiteSpace(x.ForeignTableName)))
+                    foreach (var field in lastRefbookVersion.Fields.Where(x => !string.IsNullOrWhiteSpace(x.ForeignTableName)))
                     {
                         var structIds = kafkaEvents.Select(x => (x.EventData as JsonObject)[field.Name.ToCamelCase()]?.GetValue<int>()).Where(x => x.HasValue).ToList();
                         if (structIds.Count > 0)
@@ -852,7 +852,7 @@ where {field.ForeignTableName}_id in ({string.Join(",", structIds)})"
                     foreach (var kafkaEvent in kafkaEvents)
                     {
                         var jsonObject = kafkaEvent.EventData as JsonObject;
-                        foreach (var field in lastRefbookVerson.Fields.Where(x => !string.IsNullOrWhiteSpace(x.ForeignTableName)))
+                        foreach (var field in lastRefbookVersion.Fields.Where(x => !string.IsNullOrWhiteSpace(x.ForeignTableName)))
                         {
                             if (jsonObject[field.Name.ToCamelCase()] != null)
                             {

@@ -248,8 +248,8 @@ returning {refbookCode}_id;";
                 // exact version must already exist for the refbook.
                 var newVersionMajor = int.Parse(newRefbookVersion.Split(".")[0]);
                 var newVersionMinor = int.Parse(newRefbookVersion.Split(".")[1]);
-                var lastRefbookVerson = context.RefbookVersions.Include(x => x.Refbook).FirstOrDefault(x => x.Refbook.Code == refbookCode && x.Major == newVersionMajor && x.Minor == newVersionMinor);
-                RefbookVersionService.RemoveOldVersions(context, lastRefbookVerson.Refbook, lastRefbookVerson.Id).Wait();
+                var newRefbookVersionEntity = context.RefbookVersions.Include(x => x.Refbook).FirstOrDefault(x => x.Refbook.Code == refbookCode && x.Major == newVersionMajor && x.Minor == newVersionMinor);
+                RefbookVersionService.RemoveOldVersions(context, newRefbookVersionEntity.Refbook, newRefbookVersionEntity.Id).Wait();
             }
         }
 
@@ -261,8 +261,8 @@ returning {refbookCode}_id;";
                 // The sort key is major * 100000 + minor, for example 3.7 gives 300007. It orders
                 // correctly only while minor stays below 100000. The long type keeps the product
                 // from overflowing int.
-                var lastRefbookVerson = context.RefbookVersions.Where(x => x.Refbook.Code == refbookCode).OrderByDescending(x => x.Major * 100_000L + x.Minor).FirstOrDefault();
-                var refbookVersionFields = context.RefbookVersionFields.Where(x => x.RefbookVersionId == lastRefbookVerson.Id).ToList().Select(x => new ProtocolValueContextBase.RefbookVersionField
+                var lastRefbookVersion = context.RefbookVersions.Where(x => x.Refbook.Code == refbookCode).OrderByDescending(x => x.Major * 100_000L + x.Minor).FirstOrDefault();
+                var refbookVersionFields = context.RefbookVersionFields.Where(x => x.RefbookVersionId == lastRefbookVersion.Id).ToList().Select(x => new ProtocolValueContextBase.RefbookVersionField
                 {
                     Name = x.Name,
                     DataType = x.DataType

@@ -439,13 +439,13 @@ from nsi.{misRefbookCode}", x => (min_code: x["min_code"] as long? ?? 10000, max
                 var context = scope.ServiceProvider.GetService<NsiDbContext>();
 
                 // Uses the same Major * 100000 + Minor ranking as GetLastRefbookVersion.
-                var lastRefbookVerson = await context.RefbookVersions
+                var lastRefbookVersion = await context.RefbookVersions
                             .Where(x => x.Refbook.Code == misRefbookCode)
                             .OrderByDescending(x => x.Major * 100000 + x.Minor)
                             .FirstOrDefaultAsync();
 
                 var refbookFields = (await context.RefbookVersionFields
-                    .Where(x => x.RefbookVersionId == lastRefbookVerson.Id)
+                    .Where(x => x.RefbookVersionId == lastRefbookVersion.Id)
                     .ToListAsync())
                     .Select(x => new ProtocolValueContextBase.RefbookVersionField()
                     {
