@@ -36,7 +36,7 @@ public class MainNsiDbContext : NsiDbContext
     #region НСИ
 
     public DbSet<AthEntity> AthEntities => Set<AthEntity>();
-    public DbSet<CountryEntity> CountrieEntities => Set<CountryEntity>();
+    public DbSet<CountryEntity> CountryEntities => Set<CountryEntity>();
     public DbSet<DrugPackEntity> DrugPackEntities => Set<DrugPackEntity>();
     public DbSet<DrugSetEntity> DrugSetEntities => Set<DrugSetEntity>();
     public DbSet<FtgEntity> FtgEntities => Set<FtgEntity>();

@@ -37,7 +37,7 @@ public class NsiApplicationInitOptions
     /// <summary>
     /// Настройки ЕСНСИ
     /// </summary>
-    public NsiApplicationInitNsiEnsiOptions? NsiEsnsi { get; set; }
+    public NsiApplicationInitNsiEsnsiOptions? NsiEsnsi { get; set; }
 
     /// <summary>
     /// Настройки Росстат
@@ -238,7 +238,7 @@ public class NsiApplicationInitNsiFfomsOptions
 /// <summary>
 /// Настройки ЕСНСИ
 /// </summary>
-public class NsiApplicationInitNsiEnsiOptions
+public class NsiApplicationInitNsiEsnsiOptions
 {
     /// <summary>
     /// Url

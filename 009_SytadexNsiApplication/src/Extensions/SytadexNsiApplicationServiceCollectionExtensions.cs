@@ -100,7 +100,7 @@ namespace Sytadex.Nsi.Application.Extensions
                     Url = config.GetValue<string>("NsiFfoms:Url"),
                     PortalUrl = config.GetValue<string>("NsiFfoms:PortalUrl"),
                 },
-                NsiEsnsi = new NsiApplicationInitNsiEnsiOptions
+                NsiEsnsi = new NsiApplicationInitNsiEsnsiOptions
                 {
                     Url = config.GetValue<string>("NsiEsnsi:Url"),
                 },

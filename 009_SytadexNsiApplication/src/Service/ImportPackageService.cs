@@ -132,7 +132,7 @@ public class ImportPackageService : ListService
         var refbooksToPublish = new List<string>();
 
         _context.Database.SetCommandTimeout(3000);
-        using var transation = await _context.Database.BeginTransactionAsync(cancellationToken);
+        using var transaction = await _context.Database.BeginTransactionAsync(cancellationToken);
         try
         {
             ZipFile.ExtractToDirectory(fileName, tempPath);
@@ -650,12 +650,12 @@ from tmp_{refbookCode}_id
             await _context.ImportPackages.AddAsync(importPackage);
             await _context.SaveChangesAsync();
             
-            transation.Commit();
+            transaction.Commit();
         }
         catch (Exception exception)
         {
             _context.ChangeTracker.Clear();
-            transation.Rollback();
+            transaction.Rollback();
             throw;
         }
         finally

@@ -104,7 +104,7 @@ public class RznGnvlpConfiguration : IEntityTypeConfiguration<RznGnvlpEntity>
             .HasColumnName("manufacture_price");
 
         // Цена закупки, руб.
-        builder.Property(x => x.PurcharePrice)
+        builder.Property(x => x.PurchasePrice)
             .HasColumnName("purchare_price");
 
         // Цена предельной (максимальной) оптовой надбавки, руб.

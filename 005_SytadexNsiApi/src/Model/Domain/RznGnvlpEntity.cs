@@ -98,7 +98,7 @@ public class RznGnvlpEntity
     /// <summary>
     /// Возвращает или задает цену закупки.
     /// </summary>
-    public decimal? PurcharePrice { get; set; }
+    public decimal? PurchasePrice { get; set; }
 
     /// <summary>
     /// Возвращает или задает предельную оптовую надбавку.

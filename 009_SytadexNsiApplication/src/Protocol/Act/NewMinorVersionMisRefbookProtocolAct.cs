@@ -284,7 +284,7 @@ where {String.Join(" and ", Keys.Select(k => $"source_table." + k.ToSnakeCase() 
         // ищем исходный справочник по запросу
         var resultRefbookSourceVersionIds = await protocolContext.DbContext.RefbookVersions
             .Where(x => x.Refbook.RefbookType.Name == "nsi.rosminzdrav.ru" || x.Refbook.RefbookType.Name == "nsi.ffoms.ru")
-            .Select(x => new { RefbooVersionId = x.Id, RefbookVersionTableName = $"\"{x.Refbook.Code}__{x.Major}.{x.Minor}\"" })
+            .Select(x => new { RefbookVersionId = x.Id, RefbookVersionTableName = $"\"{x.Refbook.Code}__{x.Major}.{x.Minor}\"" })
             .ToListAsync();
 
         // проходимся по всем идентификаторам и вычленяем те, которые есть в исходном запросе

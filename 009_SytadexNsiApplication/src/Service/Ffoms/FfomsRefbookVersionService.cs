@@ -273,11 +273,11 @@ alter table nsi.""{tableName}"" owner to {ownerTable};";
                         j++;
                         continue;
                     }
-                    var replacedSingleQuoute = csharpValue.Replace("'", "''");
+                    var replacedSingleQuote = csharpValue.Replace("'", "''");
 #pragma warning disable EF1002
                     // Braces are doubled, as in a format string, so that braces inside a value are
                     // not read as placeholders by the raw SQL call.
-                    var replacedCurlyBrace = replacedSingleQuoute.Replace("{", "{{").Replace("}", "}}");
+                    var replacedCurlyBrace = replacedSingleQuote.Replace("{", "{{").Replace("}", "}}");
                     listValues.Add($"'{replacedCurlyBrace}'");
                     j++;
                 }

@@ -280,13 +280,13 @@ where data->'RunEvents'@>'[{{{{""!t"":""{nameof(MisRefbookEntityChangeProtocolRu
 
                     // For deletes only OriginalData holds the row, so it is parsed instead of
                     // NewData.
-                    var audtRecords = GetAuditRecords(refbookCode, mergedItems, context).Select(x => new JsonChangeRecordsProtocolValueContext.Record
+                    var auditRecords = GetAuditRecords(refbookCode, mergedItems, context).Select(x => new JsonChangeRecordsProtocolValueContext.Record
                     {
                         Action = x.Action,
                         Data = JsonNode.Parse(x.Action != "D" ? x.NewData : x.OriginalData)
                     }).ToList();
                     var contexts = new Dictionary<string, ProtocolValueContextBase>
-                    { { $"{refbookCode}_changes", new JsonChangeRecordsProtocolValueContext(audtRecords, refbookVersionFields) } };
+                    { { $"{refbookCode}_changes", new JsonChangeRecordsProtocolValueContext(auditRecords, refbookVersionFields) } };
                     foreach (var pr in protocols)
                     {
                         // Each protocol gets its own scope. A failing protocol is logged and the
@@ -325,13 +325,13 @@ where data->'RunEvents'@>'[{{{{""!t"":""{nameof(MisRefbookEntityChangeProtocolRu
                         return;
                     }
 
-                    var audtRecords = GetAuditRecords(refbookCode, mergedItems, context);
+                    var auditRecords = GetAuditRecords(refbookCode, mergedItems, context);
                     var lastRefbookVersion = context.RefbookVersions.Include(x => x.Fields).Include(x => x.RefbookVersionMetas).Where(x => x.Refbook.Code == refbookCode).OrderByDescending(x => x.Major * 100_000L + x.Minor).FirstOrDefault();
 
                     // events is lazy. Every pass over it calls CreateByAuditLog again, so the guid
                     // fields added in the last loop exist only on the objects produced in that
                     // same pass.
-                    var events = audtRecords.Select(x =>
+                    var events = auditRecords.Select(x =>
                     {
                         return kafkaEventFactoryService.CreateByAuditLog(x, lastRefbookVersion);
                     });

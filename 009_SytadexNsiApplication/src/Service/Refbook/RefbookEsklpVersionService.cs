@@ -61,10 +61,10 @@ public class RefbookEsklpVersionService: ListService
             {
                 var refbookVersionGroup = refbookVersions.FirstOrDefault(x => x.Refbook.Code == "esklp_group")!;
 
-                var refbookSetingData = JsonSerializer.Deserialize<RefbookSettingDataBase>(refbookSetting.Data);
+                var refbookSettingData = JsonSerializer.Deserialize<RefbookSettingDataBase>(refbookSetting.Data);
 
-                if (refbookSetingData.NonRemovableRefbookVersions != null 
-                    && refbookSetingData.NonRemovableRefbookVersions
+                if (refbookSettingData.NonRemovableRefbookVersions != null 
+                    && refbookSettingData.NonRemovableRefbookVersions
                     .Any(x => x.Id == refbookVersionGroup.Id))
                 {
                     throw new DomainException($"Нельзя удалить версию '{refbookVersionGroup.Major}.{refbookVersionGroup.Minor}' справочника '{refbookVersionGroup.Refbook.Code}' поскольку стоит запрет на ее удаление в настройках");

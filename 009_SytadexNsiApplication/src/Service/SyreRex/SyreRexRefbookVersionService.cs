@@ -248,15 +248,15 @@ values");
         }
     }
 
-    private bool IsSameVersionFields(List<RefbookVersionFieldEntity> prevFiedls, List<RefbookVersionFieldEntity> fields)
+    private bool IsSameVersionFields(List<RefbookVersionFieldEntity> prevFields, List<RefbookVersionFieldEntity> fields)
     {
-        if (prevFiedls.Count != fields.Count)
+        if (prevFields.Count != fields.Count)
             return false;
 
-        foreach (var prevFied in prevFiedls)
+        foreach (var prevField in prevFields)
         {
-            var field = fields.FirstOrDefault(x => x.Name == prevFied.Name);
-            if (field == null || prevFied.Description != field.Description || prevFied.Note != field.Note || prevFied.DataType != field.DataType)
+            var field = fields.FirstOrDefault(x => x.Name == prevField.Name);
+            if (field == null || prevField.Description != field.Description || prevField.Note != field.Note || prevField.DataType != field.DataType)
                 return false;
         }
 
