@@ -122,7 +122,7 @@ public class TdsSession
     private static object? ReadParameterValue(BinaryReader reader)
     {
         var type = reader.ReadByte();
-        if (type != 0xE7 || reader.ReadUInt16() == 0xFFFF)
+        if (type != TdsColumn.NVarChar || reader.ReadUInt16() == 0xFFFF)
             throw new NotSupportedException($"Parameter type 0x{type:X2} is not supported by the stand-in");
         reader.ReadBytes(5);
         var length = reader.ReadUInt16();

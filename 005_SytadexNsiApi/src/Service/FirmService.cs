@@ -65,7 +65,7 @@ order by name";
 @$"
 limit {request.PageSize} offset {request.PageSize * (request.PageNumber - 1)}";
 
-        var list = context.RawSqlQuery($@"{sql}", x => new Firm { Name = (string)x[0], CountryName = (string)x[1] }, cancellationToken);
+        var list = context.RawSqlQuery(sql, x => new Firm { Name = (string)x[0], CountryName = (string)x[1] }, cancellationToken);
 
         var result = new PageList<Firm>
         {

@@ -615,7 +615,7 @@ BEGIN
 END;
 $$;
 ";
-                                    await ExecuteSqlRawAsync($@"{scriptWithNestedSet}");
+                                    await ExecuteSqlRawAsync(scriptWithNestedSet);
 
                                     await ExecuteSqlRawAsync($@"
 insert into nsi_service.audit_log(schema_name, table_name, table_pk, user_name, ts_change, action, version, original_data, new_data, is_published)

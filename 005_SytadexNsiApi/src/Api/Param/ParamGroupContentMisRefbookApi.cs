@@ -66,7 +66,7 @@ public class ParamGroupContentMisRefbookApi(
         // One type drives both the documented JSON body (Accepts) and the save filter, so the two
         // cannot drift apart.
         Type modelType = typeof(ParamGroupContentSave);
-        application.MapPost($"{path}", Handler)
+        application.MapPost(path, Handler)
             .WithTags(path)
             .Accepts(modelType, MediaTypeNames.Application.Json)
             .Produces<SaveResponse>(StatusCodes.Status200OK)

@@ -250,14 +250,14 @@ alter table nsi.""{tableName}"" owner to {ownerTable};";
                     && x["column"].GetValue<string>() != "SYS_HASH"
                     && x["column"].GetValue<string>() != "version"
                 )
-                .ToDictionary(x => x["column"].GetValue<string>(), x => (string)(x["value"]?.GetValue<string>()));
+                .ToDictionary(x => x["column"].GetValue<string>(), x => x["value"]?.GetValue<string>());
 
 
                 var j = 0;
                 var listValues = new List<string>();
                 foreach (var value in dict)
                 {
-                    var csharpValue = (string)value.Value;
+                    var csharpValue = value.Value;
                     if (csharpValue == null)
                     {
                         listValues.Add("null");

@@ -359,7 +359,7 @@ public class FrnsiRefbookVersionService(
                         else if (long.TryParse(dataValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out _))
                         {
                             // Для целых чисел экранирование не требуется
-                            valuesBuilder.Append($"{dataValue}");
+                            valuesBuilder.Append(dataValue);
                         }
                         else
                         {

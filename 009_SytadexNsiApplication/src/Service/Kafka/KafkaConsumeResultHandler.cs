@@ -153,7 +153,7 @@ create temp table tmp_{refbookCode}({string.Join(", ", fields.Select(f => $"{f.N
 
             // Вставка исходных данных во временную таблицу
             var sqlInserts = @$"
-insert into tmp_{refbookCode}({string.Join(", ", fields.Select(f => $"{f.Name}"))}, event_type) values ";
+insert into tmp_{refbookCode}({string.Join(", ", fields.Select(f => f.Name))}, event_type) values ";
             // Rows are sent in insert statements of 500. The first flag suppresses the comma
             // before the first tuple of each statement.
             var tmpSqlInserts = new StringBuilder(sqlInserts);

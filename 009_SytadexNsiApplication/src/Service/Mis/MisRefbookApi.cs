@@ -112,7 +112,7 @@ namespace Sytadex.Nsi.Application.Service.Mis
         protected virtual void MapList(WebApplication application, string path)
         {
             application
-                .MapGet($"{path}", PublicGetListAsync)
+                .MapGet(path, PublicGetListAsync)
                 .WithTags(path)
                 .Produces(StatusCodes.Status200OK, _misRefbookApiTypeFactory.GetPageListProduceResponseType(_refbook))
                 .WithOpenApi(GetListOpenApi($"Получение списка справочника"))
@@ -181,7 +181,7 @@ namespace Sytadex.Nsi.Application.Service.Mis
             var requestType = _misRefbookApiTypeFactory.GetSaveModelProduceResponseType(_refbook);
             
             application
-                .MapPost($"{path}", PostAsync)
+                .MapPost(path, PostAsync)
                 .WithTags(path)
                 .Accepts(requestType, "application/json")
                 .Produces(StatusCodes.Status200OK, typeof(SaveResponse))

@@ -199,11 +199,10 @@ public class RefbookVersionService : ListService
                 else
                 {
                     var nonRemovableRefbookVersions = dataBase.NonRemovableRefbookVersions.Select(x => x.Version);
-                    var nonRemovableRefbookVersionIdsB =
+                    nonRemovableRefbookVersionIds =
                         await context.RefbookVersions
                             .Where(x => x.RefbookId == refbook.Id && nonRemovableRefbookVersions.Contains(x.Major.ToString() + "." + x.Minor.ToString()))
                             .Select(x => x.Id).ToListAsync(cancellationToken);
-                    nonRemovableRefbookVersionIds = nonRemovableRefbookVersionIdsB;
                 }
             }
 
