@@ -119,8 +119,8 @@ public class RefbookVersionService : ListService
             var refbookSetting = await _context.RefbookSettings.FirstOrDefaultAsync(x => x.Refbook.Code == refbookCode, cancellationToken);
             if (refbookSetting != null)
             {
-                var dataBase = JsonSerializer.Deserialize<RefbookSettingDataBase>(refbookSetting.Data);
-                if (dataBase.NonRemovableRefbookVersions != null && dataBase.NonRemovableRefbookVersions.Any(x => x.Id == refbookVersionId))
+                var refbookSettingData = JsonSerializer.Deserialize<RefbookSettingDataBase>(refbookSetting.Data);
+                if (refbookSettingData.NonRemovableRefbookVersions != null && refbookSettingData.NonRemovableRefbookVersions.Any(x => x.Id == refbookVersionId))
                 {
                     throw new DomainException($"Нельзя удалить версию '{refbookVersion.Major}.{refbookVersion.Minor}' справочника '{refbookVersion.Refbook.Code}' поскольку стоит запрет на ее удаление в настройках");
                 }
@@ -187,18 +187,18 @@ public class RefbookVersionService : ListService
     {
         if (refbookSetting != null)
         {
-            var dataBase = JsonSerializer.Deserialize<RefbookSettingDataBase>(refbookSetting.Data);
+            var refbookSettingData = JsonSerializer.Deserialize<RefbookSettingDataBase>(refbookSetting.Data);
 
             var nonRemovableRefbookVersionIds = new List<int>();
-            if (dataBase.NonRemovableRefbookVersions != null)
+            if (refbookSettingData.NonRemovableRefbookVersions != null)
             {
                 if (refbook.Id == refbookSetting.RefbookId)
                 {
-                    nonRemovableRefbookVersionIds = dataBase.NonRemovableRefbookVersions.Select(x => x.Id).ToList();
+                    nonRemovableRefbookVersionIds = refbookSettingData.NonRemovableRefbookVersions.Select(x => x.Id).ToList();
                 }
                 else
                 {
-                    var nonRemovableRefbookVersions = dataBase.NonRemovableRefbookVersions.Select(x => x.Version);
+                    var nonRemovableRefbookVersions = refbookSettingData.NonRemovableRefbookVersions.Select(x => x.Version);
                     nonRemovableRefbookVersionIds =
                         await context.RefbookVersions
                             .Where(x => x.RefbookId == refbook.Id && nonRemovableRefbookVersions.Contains(x.Major.ToString() + "." + x.Minor.ToString()))
@@ -210,12 +210,12 @@ public class RefbookVersionService : ListService
 
             nonRemovableRefbookVersionIds.Add(currentDownloadedRefbookVersionId);
 
-            if (dataBase.LimitVersionsToStorage.HasValue && count > dataBase.LimitVersionsToStorage.Value)
+            if (refbookSettingData.LimitVersionsToStorage.HasValue && count > refbookSettingData.LimitVersionsToStorage.Value)
             {
                 var refbookVersionsToDelete = await context.RefbookVersions.Include(x => x.Fields).Include(x => x.RefbookVersionMetas)
                     .Where(x => x.RefbookId == refbook.Id && !nonRemovableRefbookVersionIds.Contains(x.Id))
                     .OrderBy(x => x.Major * 100000L + x.Minor)
-                    .Take(count - dataBase.LimitVersionsToStorage.Value)
+                    .Take(count - refbookSettingData.LimitVersionsToStorage.Value)
                     .ToListAsync(cancellationToken);
 
                 context.RefbookVersionFields.RemoveRange(refbookVersionsToDelete.SelectMany(x => x.Fields));
