@@ -482,11 +482,11 @@ create temp table tmp_{refbookCode}
                                     }
                                 }
 
-                                var refbookVersionFieldsMinor1 = refbookVersionFields
+                                var fieldsWithoutId = refbookVersionFields
                                     .Where(x => x.Value.Name != $"{refbookCode}_id")
                                     .ToList();
 
-                                var refbookVersionFieldsMinor2 = refbookVersionFields
+                                var fieldsWithoutIdAndGuid = refbookVersionFields
                                     .Where(x => x.Value.Name != $"{refbookCode}_id" && x.Value.Name != $"{refbookCode}_guid")
                                     .ToList();
 
@@ -504,9 +504,9 @@ create temp table tmp_{refbookCode}_id (
 WITH rows AS (
     update nsi.{refbookCode}
     set
-    {string.Join(",", refbookVersionFieldsMinor2.Select((x,i) => string.IsNullOrWhiteSpace(x.Value.ForeignTableName) ? $"{x.Value.Name} = source_table.{x.Value.Name}" : $"{x.Value.Name} = tmp_{i}.{x.Value.ForeignTableName}_id"))}
+    {string.Join(",", fieldsWithoutIdAndGuid.Select((x,i) => string.IsNullOrWhiteSpace(x.Value.ForeignTableName) ? $"{x.Value.Name} = source_table.{x.Value.Name}" : $"{x.Value.Name} = tmp_{i}.{x.Value.ForeignTableName}_id"))}
     from tmp_{refbookCode} as source_table
-    {string.Join("\n", refbookVersionFieldsMinor2.Select((x,i) =>  string.IsNullOrWhiteSpace(x.Value.ForeignTableName) ? string.Empty : $"left join nsi.{x.Value.ForeignTableName} tmp_{i} on source_table.{x.Value.Name.Replace("_id", "_guid" )} = tmp_{i}.{x.Value.ForeignTableName}_guid").Where(x => !string.IsNullOrWhiteSpace(x)))}
+    {string.Join("\n", fieldsWithoutIdAndGuid.Select((x,i) =>  string.IsNullOrWhiteSpace(x.Value.ForeignTableName) ? string.Empty : $"left join nsi.{x.Value.ForeignTableName} tmp_{i} on source_table.{x.Value.Name.Replace("_id", "_guid" )} = tmp_{i}.{x.Value.ForeignTableName}_guid").Where(x => !string.IsNullOrWhiteSpace(x)))}
     where {refbookCode}.{refbookCode}_guid = source_table.{refbookCode}_guid
 	returning {refbookCode}.{refbookCode}_id
 )
@@ -517,11 +517,11 @@ select {refbookCode}_id, 'U' from rows;");
                                 {
                                     await ExecuteSqlRawAsync($@"
 WITH rows AS (
-	insert into nsi.{refbookCode}({string.Join(",", refbookVersionFieldsMinor1.Select(x => x.Value.Name))})
+	insert into nsi.{refbookCode}({string.Join(",", fieldsWithoutId.Select(x => x.Value.Name))})
     select
-    {string.Join(",", refbookVersionFieldsMinor1.Select((x,i) => string.IsNullOrWhiteSpace(x.Value.ForeignTableName) ? $"source_table.{x.Value.Name}" : $"tmp_{i}.{x.Value.ForeignTableName}_id"))}
+    {string.Join(",", fieldsWithoutId.Select((x,i) => string.IsNullOrWhiteSpace(x.Value.ForeignTableName) ? $"source_table.{x.Value.Name}" : $"tmp_{i}.{x.Value.ForeignTableName}_id"))}
     from tmp_{refbookCode} as source_table
-    {string.Join("\n", refbookVersionFieldsMinor1.Select((x,i) =>  string.IsNullOrWhiteSpace(x.Value.ForeignTableName) ? string.Empty : $"left join nsi.{x.Value.ForeignTableName} tmp_{i} on source_table.{x.Value.Name.Replace("_id", "_guid" )} = tmp_{i}.{x.Value.ForeignTableName}_guid").Where(x => !string.IsNullOrWhiteSpace(x)))}
+    {string.Join("\n", fieldsWithoutId.Select((x,i) =>  string.IsNullOrWhiteSpace(x.Value.ForeignTableName) ? string.Empty : $"left join nsi.{x.Value.ForeignTableName} tmp_{i} on source_table.{x.Value.Name.Replace("_id", "_guid" )} = tmp_{i}.{x.Value.ForeignTableName}_guid").Where(x => !string.IsNullOrWhiteSpace(x)))}
         left join nsi.{refbookCode} on source_table.{refbookCode}_guid = {refbookCode}.{refbookCode}_guid
     where {refbookCode}.{refbookCode}_id is null
 	returning {refbookCode}.{refbookCode}_id
