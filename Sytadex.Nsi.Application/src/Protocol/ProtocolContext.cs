@@ -67,7 +67,7 @@ public class ProtocolContext
                 var jsonChangeRecordsProtocolValueContext = (value.Value as JsonChangeRecordsProtocolValueContext);
                 var record = jsonChangeRecordsProtocolValueContext.Data.FirstOrDefault();
                 var fields = jsonChangeRecordsProtocolValueContext.RefbookVersionFields;
-                foreach (var node in record.Data.AsObject().ToArray())
+                foreach (var node in record?.Data.AsObject().ToArray() ?? fields.Select(x => KeyValuePair.Create(x.Name, (JsonNode)null)).ToArray())
                 {
                     var dataType = fields.FirstOrDefault(x => x.Name == node.Key)?.DataType;
                     if (string.IsNullOrWhiteSpace(dataType))
@@ -212,7 +212,7 @@ public class ProtocolContext
 
                 var script = cmd.Replace("{", "{{").Replace("}", "}}").ToString();
 
-                if (script.Length > insertScriptHeader.Length)
+                if (currentRecordCount > 0)
                 {
                     await DbContext.Database.ExecuteSqlRawAsync(script);
                 }

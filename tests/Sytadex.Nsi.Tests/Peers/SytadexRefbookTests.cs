@@ -72,5 +72,13 @@ public class SytadexRefbookTests(PeerPair pair) : IClassFixture<PeerPair>
         Assert.Equal("0:Бланк 0:true, 1:Бланк один:false, 2:Бланк 2:false, 3:Бланк 3:false, local:Местный:true", records);
         Assert.Equal("1.1", await local.ScalarAsync(
             "select max(major || '.' || minor) from nsi_service.refbook_version join nsi_service.refbook using (refbook_id) where code = 'recipe_form'"));
+
+        // A version older than the peer's newest is copied with its own dates.
+        await peer.ScalarAsync("call nsi_service.prc_mis_refbook_minor_up('country', 1)");
+        (await client.PostAsJsonAsync("sytadexRefbook/download", new { dataSourceName = pair.DataSourceName, code = "country_p" })).EnsureSuccessStatusCode();
+        (await client.PostAsJsonAsync("sytadexRefbook/country_p/version/queueDownload", new { version = "1.0" })).EnsureSuccessStatusCode();
+        await PeerPair.WaitForQueueAsync(local.ConnectionString);
+        const string dates = "select ts_create || ' ' || ts_publish from nsi_service.refbook_version join nsi_service.refbook using (refbook_id) where code = $1 and minor = 0";
+        Assert.Equal(await peer.ScalarAsync(dates, "country"), await local.ScalarAsync(dates, "country_p"));
     }
 }

@@ -207,7 +207,7 @@ set
 from tmp_action_{refbookCode} as d
 where coalesce(s.{refbookCode}_guid, '00000000-0000-0000-0000-000000000000'::uuid) = coalesce(d.{refbookCode}_guid, '00000000-0000-0000-0000-000000000000'::uuid)
     and (
-        {string.Join("\nor ", fields.Where(x => x.Name != refbookCode + "_guid").Select(x => string.IsNullOrWhiteSpace(x.ForeignTableName) ? (x.DataType == "uuid" ? $"coalesce(s.{x.Name}, '00000000-0000-0000-0000-000000000000'::uuid) != coalesce(d.{x.Name}, '00000000-0000-0000-0000-000000000000'::uuid)" : $"s.{x.Name} != d.{x.Name}") : $"s.{x.Name.Replace("_guid", "_id")} is distinct from d.{x.Name.Replace("_guid", "_id")}"))}
+        {string.Join("\nor ", fields.Where(x => x.Name != refbookCode + "_guid").Select(x => string.IsNullOrWhiteSpace(x.ForeignTableName) ? (x.DataType == "uuid" ? $"coalesce(s.{x.Name}, '00000000-0000-0000-0000-000000000000'::uuid) != coalesce(d.{x.Name}, '00000000-0000-0000-0000-000000000000'::uuid)" : $"s.{x.Name} is distinct from d.{x.Name}") : $"s.{x.Name.Replace("_guid", "_id")} is distinct from d.{x.Name.Replace("_guid", "_id")}"))}
     )
 returning {refbookCode}_id;";
             var updatedItems = RawSqlQuery(sqlConnection, sqlUpdate, reader => reader.GetInt32(0));
@@ -224,7 +224,7 @@ select
     {(foreignFields.Count() > 0 ? ", " : "")}
     {string.Join(", ", foreignFields.Select(x => x.Name.Replace("_guid", "_id")))}
 from tmp_action_{refbookCode}
-where {refbookCode}_guid not in (select {refbookCode}_guid from nsi.{refbookCode})
+where {refbookCode}_guid not in (select {refbookCode}_guid from nsi.{refbookCode} where {refbookCode}_guid is not null)
 returning {refbookCode}_id;";
             var insertedItems = RawSqlQuery(sqlConnection, sqlInsert, reader => reader.GetInt32(0));
 
@@ -444,13 +444,15 @@ from nsi_service.audit_log
                             sb.Append("null");
                             continue;
                         }
-                        // Numeric values are truncated to whole numbers, for example 12.9 is
-                        // written as 12.
-                        sb.Append($"{(long)item.JsonData[field.Name.Transform(refbookCode)].GetValue<decimal>()}");
+                        sb.Append(item.JsonData[field.Name.Transform(refbookCode)].GetValue<decimal>().ToString(System.Globalization.CultureInfo.InvariantCulture));
                         break;
                     case "boolean":
-                        // There is no null check here: a missing key throws. A C# bool prints as
-                        // True or False, which PostgreSQL accepts.
+                        if (item.JsonData[field.Name.Transform(refbookCode)] == null)
+                        {
+                            sb.Append("null");
+                            continue;
+                        }
+                        // A C# bool prints as True or False, which PostgreSQL accepts.
                         sb.Append($"{item.JsonData[field.Name.Transform(refbookCode)].GetValue<bool>()}");
                         break;
                     case "text":

@@ -552,7 +552,7 @@ where data->'RunEvents'@>'[{{{{""!t"":""MisRefbookEntityChangeProtocolRunEvent""
                 // These two columns are read as DateTime and returned as DateOnly.
                 if (misFieldName == "begin" || misFieldName == "end")
                 {
-                    DateOnly dateOnly = DateOnly.FromDateTime(reader.GetDateTime(n));
+                    DateOnly? dateOnly = reader.IsDBNull(n) ? null : DateOnly.FromDateTime(reader.GetDateTime(n));
 
                     item.Extensions.Add(misFieldName, dateOnly);
 
@@ -682,7 +682,7 @@ where data->'RunEvents'@>'[{{{{""!t"":""MisRefbookEntityChangeProtocolRunEvent""
                 codeParam.ParameterName = $"@code{i}";
                 codeParam.DbType = typeMapping ? DbType.String : DbType.Int32;
                 codeParam.Direction = ParameterDirection.Input;
-                codeParam.Value = codeField[i] ?? "";
+                codeParam.Value = typeMapping ? codeField[i] ?? "" : int.Parse(codeField[i]);
 
                 cmd.Parameters.Add(codeParam);
             }

@@ -113,13 +113,13 @@ public class SytadexRefbookVersionService : ListService
 
 				var refbookView = refbookInfo.Items.FirstOrDefault();
 				
-				var urlLastVersion = $"misRefbook/{prepareRefbookCode}/version/view?pageSize=1&pageNumber=1&sort=version desc";
+				var urlLastVersion = $"misRefbook/{prepareRefbookCode}/version/view?pageSize={int.MaxValue}&pageNumber=1&term={sytadexRefbookVersionDownloadRequest.Version}&sort=version desc";
 				var requestLastVersion = new HttpRequestMessage(HttpMethod.Get, urlLastVersion);
 
 				var responseLastVersion = await httpClient.SendAsync(requestLastVersion, cancellationToken);
 				var refbookVersions = await responseLastVersion.Content.ReadFromJsonAsync<PageList<RefbookVersionView>>(cancellationToken);
 
-				var loadingRefbookVersion = refbookVersions.Items.FirstOrDefault();
+				var loadingRefbookVersion = refbookVersions.Items.FirstOrDefault(x => x.Version == sytadexRefbookVersionDownloadRequest.Version);
 
 				var urlFields = $"misRefbook/{prepareRefbookCode}/version/{sytadexRefbookVersionDownloadRequest.Version}/field";
 				var requestFields = new HttpRequestMessage(HttpMethod.Get, urlFields);
